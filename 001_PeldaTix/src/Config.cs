@@ -12,7 +12,6 @@ using Microsoft.Xna.Framework.Input;
 using Microsoft.Xna.Framework.Audio;
 using Microsoft.Xna.Framework.GamerServices;
 using SteamManaged;
-using SteamManaged.Enums;
 using PeldaTix.NewMenu;
 
 namespace PeldaTix
@@ -197,9 +196,9 @@ namespace PeldaTix
             string file;
             string fileXML = "";
 
-            file = "Content\\Config.xfg";
+            file = Path.Combine("Content", "Config.xfg");
 
-            fileXML = "Content\\Config.cfg";
+            fileXML = Path.Combine("Content", "Config.cfg");
 
             if (!System.IO.File.Exists(file))
             {

@@ -1,8 +1,6 @@
 using System;
 using System.Collections.Generic;
 using Microsoft.Xna.Framework.Graphics;
-using FarseerPhysics.Dynamics;
-using FarseerPhysics.Common;
 using Microsoft.Xna.Framework.Audio;
 using Microsoft.Xna.Framework;
 using PeldaTix.Capsized.Entities;

@@ -193,7 +193,7 @@ namespace PeldaTix
         public void SaveLevelFile(Engine engine, string name)
         {
             FileInfo level =
-        new FileInfo(@"" + "Content\\" + name + ".lvl");
+        new FileInfo(Path.Combine("Content", name + ".lvl"));
 
             // OpenOrCreate does not truncate, so the old file is removed first. Otherwise a
             // shorter XML write would leave old bytes after the new document.
@@ -228,9 +228,9 @@ namespace PeldaTix
             {
                 if (Brush.TextureName == null)
                 {
-                    // A brush with no texture name gets the white texture only in PreAlpha. In
+                    // A brush with no texture name gets the white texture only in the editor. In
                     // other modes its Texture is left unchanged.
-                    if (engine.gametype == Engine.GameType.PreAlpha)
+                    if (engine.gametype == GameType.EDITOR)
                     {
                         brushtexture = engine.LevelContent.Load<Texture2D>("Brushes\\_white");
                     }
@@ -496,8 +496,8 @@ namespace PeldaTix
 
             ProcessLevel(engine, name, levelmap);
 
-            // Collision brushes are added after the main level and never in PreAlpha.
-            if (engine.gametype != Engine.GameType.PreAlpha && levelmap.CollisionFile != null && levelmap.CollisionFile != "")
+            // Collision brushes are added after the main level and never in the editor.
+            if (engine.gametype != GameType.EDITOR && levelmap.CollisionFile != null && levelmap.CollisionFile != "")
             {
                 ProcessCollisionBrushes(engine, collisionfile);
             }

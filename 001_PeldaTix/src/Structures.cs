@@ -5,6 +5,7 @@ using Microsoft.Xna.Framework.Graphics;
 using Microsoft.Xna.Framework.Input;
 using Microsoft.Xna.Framework;
 using Microsoft.Xna.Framework.Audio;
+using FarseerGames.FarseerPhysics;
 
 namespace PeldaTix
 {
@@ -198,5 +199,19 @@ namespace PeldaTix
         public bool FlamerGreen;
 
         public bool dontcount;
+
+        /// <summary>
+        /// Collision categories some entities give their geoms or test other geoms against. Player
+        /// and Cult are the enemies' Cat9, which the EndBoss and the floaters set on themselves;
+        /// Bullet is Cat30, the category of nanobots and of everything the line-of-sight checks
+        /// look through; Generic2 is Cat29, the category of crates, vases and reactors.
+        /// </summary>
+        public static class GroupTypes
+        {
+            public const CollisionCategory Player = CollisionCategory.Cat9;
+            public const CollisionCategory Bullet = CollisionCategory.Cat30;
+            public const CollisionCategory Generic2 = CollisionCategory.Cat29;
+            public const CollisionCategory Cult = CollisionCategory.Cat9;
+        }
     }
 }

@@ -131,7 +131,7 @@ namespace PeldaTix.NewMenu
             if (ScreenManager.LoadSaveConfig.GameCfg.GamePad)
             {
                 ExitScreen();
-                ScreenManager.AddScreen(new NewControlSettings.Controls(null, networkSession, 0, false), ControllingPlayer);
+                ScreenManager.AddScreen(new NewMenu.Controls(null, networkSession, 0, false), ControllingPlayer);
             }
             else
             {

@@ -2,7 +2,6 @@
 using System;
 using Microsoft.Xna.Framework.Input;
 using PeldaTix;
-using PeldaTix.OverMind;
 using Microsoft.Xna.Framework;
 using ProjectMercury;
 using ProjectMercury.Emitters;

@@ -210,7 +210,7 @@ namespace PeldaTix.NewMenu
 
                 ExitScreen();
 
-                ScreenManager.AddScreen(new NewMenu.Controls(engine, networkSession, engine.inputhandler.changebutton_numbers.controlpage, true), ControllingPlayer);
+                ScreenManager.AddScreen(new NewMenu.Controls(engine, networkSession, 0, true), ControllingPlayer);
             }
             else
             {

@@ -66,12 +66,12 @@ namespace PeldaTix.NewMenu
             // possible provided the upper bound is exclusive.
             TipIndex = (int)Engine.RandomBetween(0, Tips.Count);
 
-            // Completed-campaign mode shows no stats, which leaves gameInfo null; Draw then skips
-            // the tip and stats block entirely.
-            if (engine.gametype != GameType.CAMPAIGN_COMPLETE)
+            // The editor shows no stats, which leaves gameInfo null; Draw then skips the tip and
+            // stats block entirely.
+            if (engine.gametype != GameType.EDITOR)
             {
-                // Assumes Gamecode is a CapsizedGame in every mode except a completed campaign;
-                // otherwise the cast throws.
+                // Assumes Gamecode is a CapsizedGame in every mode except the editor; otherwise
+                // the cast throws.
                 CapsizedGame temp = (CapsizedGame)engine.Gamecode;
                 this.gameInfo = (temp.levelnumber).ToString() + ": " + engine.Level.Replace("_", " ").ToUpper() + "\n\n";
                 // Seconds are rounded before formatting, so the time shows whole seconds, e.g.
@@ -124,7 +124,7 @@ namespace PeldaTix.NewMenu
              {
                  // Single player menus
 
-                 if (engine.gametype != GameType.CAMPAIGN_COMPLETE)
+                 if (engine.gametype != GameType.EDITOR)
                  {
 
                      // The checkpoint entry reuses the resume label but reloads the level named
@@ -141,15 +141,15 @@ namespace PeldaTix.NewMenu
                  restartGameMenuEntry.Selected += RestartGameMenuEntrySelected;
                  MenuEntries.Add(restartGameMenuEntry);
 
-                 // The edit entry appears only in developer mode outside a completed campaign; a
-                 // completed campaign gets a play-level entry instead.
-                 if (engine.gametype != GameType.CAMPAIGN_COMPLETE && engine.ScreenManager.LoadSaveConfig.GameCfg.DeveloperMode)
+                 // The edit entry appears only in developer mode outside the editor; the editor
+                 // gets a play-level entry instead.
+                 if (engine.gametype != GameType.EDITOR && engine.ScreenManager.LoadSaveConfig.GameCfg.DeveloperMode)
                  {
                      MenuEntry restartGameMenuEntry2 = new MenuEntry("EDIT MAP");
                      restartGameMenuEntry2.Selected += EditGameMenuEntrySelected;
                      MenuEntries.Add(restartGameMenuEntry2);
                  }
-                 else if (engine.gametype == GameType.CAMPAIGN_COMPLETE)
+                 else if (engine.gametype == GameType.EDITOR)
                  {
                      MenuEntry playLevelMenuEntry = new MenuEntry("PLAY LEVEL");
                      playLevelMenuEntry.Selected += PlayLevelMenuEntrySelected;

@@ -7,14 +7,14 @@ namespace PeldaTix.NewMenu
     /// <summary>
     /// Game window that hosts the menu screens through a ScreenManager component.
     /// </summary>
-    public class PeldaTix : Microsoft.Xna.Framework.Game
+    public class PeldaTixGame : Microsoft.Xna.Framework.Game
     {
         GraphicsDeviceManager graphics;
 
         // The manager that services all the menu screens.
         ScreenManager screenManager;
 
-        public PeldaTix()
+        public PeldaTixGame()
         {
             Content.RootDirectory = "Content";
 

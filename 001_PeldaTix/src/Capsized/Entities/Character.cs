@@ -13,7 +13,6 @@ using Microsoft.Xna.Framework.Audio;
 using Microsoft.Xna.Framework.Input;
 using PeldaTix;
 using PeldaTix.Debug.Drawing;
-using PeldaTix.GameEntityComponent;
 using PeldaTix.Properties;
 using PeldaTix.XNA;
 using ProjectMercury;

@@ -5,7 +5,6 @@ using FarseerGames.FarseerPhysics.Factories;
 using Microsoft.Xna.Framework;
 using Microsoft.Xna.Framework.Graphics;
 
-using PeldaTix.Capsized.Effects;
 
 namespace PeldaTix.Capsized.Entities
 {

@@ -10,10 +10,8 @@ using FarseerGames.FarseerPhysics.Dynamics;
 using FarseerGames.FarseerPhysics.Factories;
 using FarseerGames.FarseerPhysics.Mathematics;
 using FarseerGames.FarseerPhysics.Collisions;
-using FarseerGames.FarseerPhysics.Interfaces;
 using FarseerGames.FarseerPhysics.Controllers;
 
-using PeldaTix.Entities;
 using PeldaTix.Debug.Drawing;
 
 namespace PeldaTix.Capsized.Entities

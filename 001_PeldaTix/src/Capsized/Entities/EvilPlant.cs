@@ -8,7 +8,6 @@ using PeldaTix.XNA;
 using PeldaTix.Capsized;
 using System.Xml.Serialization;
 using PeldaTix.Properties;
-using PeldaTix.Tools;
 
 namespace PeldaTix.Capsized.Entities
 {

@@ -5,7 +5,6 @@ using System.Collections.Generic;
 using System;
 using PeldaTix.Capsized.Weapons;
 using System.Xml.Serialization;
-using PeldaTix.Tools;
 using PeldaTix.Properties;
 
 namespace PeldaTix.Capsized.Entities

@@ -9,7 +9,6 @@ using FarseerGames.FarseerPhysics.Dynamics;
 using PeldaTix.Debug.Drawing;
 using PeldaTix.NewMenu;
 using PeldaTix.Capsized.Weapons;
-using Steamworks;
 using Microsoft.Xna.Framework;
 using Microsoft.Xna.Framework.Graphics;
 using Microsoft.Xna.Framework.Audio;
@@ -751,10 +750,10 @@ namespace PeldaTix.Capsized.Entities
                     // Level 12 passes true to LevelComplete. Every other level passes false.
                     if (game.levelnumber == 12)
                         engine.ScreenManager.AddScreen(new PeldaTix.NewMenu.LevelComplete(engine.gametype, game.levelnumber,
-                            game.endtext1, game.endtext2, true));
+                            game.endtext1, game.endtext2, true), null);
                     else
                         engine.ScreenManager.AddScreen(new PeldaTix.NewMenu.LevelComplete(engine.gametype, game.levelnumber,
-                            game.endtext1, game.endtext2, false));
+                            game.endtext1, game.endtext2, false), null);
                     // gameexiting makes sure the completion screen is only added once.
                     game.gameexiting = true;
                 }

@@ -7,7 +7,6 @@ using Microsoft.Xna.Framework.Input;
 using Microsoft.Xna.Framework.Audio;
 using Microsoft.Xna.Framework.Graphics;
 using FarseerGames.FarseerPhysics;
-using FarseerGames.FarseerPhysics.Geoms;
 using FarseerGames.FarseerPhysics.Dynamics;
 using FarseerGames.FarseerPhysics.Dynamics.Springs;
 using FarseerGames.FarseerPhysics.Factories;
@@ -60,7 +59,6 @@ namespace PeldaTix.Capsized.Entities
         /// rather than FreeProjectilesGeom.
         /// </summary>
         public Projectile(Engine engine, bool geom) //has geom is used for projs that are to collide with the level
-            : base(engine)
         {
             this.engine = engine;
             Classname = "Projectile";

@@ -6,7 +6,6 @@ using PeldaTix.Capsized;
 using FarseerGames.FarseerPhysics.Mathematics;
 using System;
 using PeldaTix.XNA;
-using PeldaTix.Tools;
 using PeldaTix.Capsized.Weapons;
 using System.Xml.Serialization;
 using PeldaTix.Properties;

@@ -5,7 +5,6 @@ using System;
 using System.Xml.Serialization;
 using PeldaTix.Capsized.Weapons;
 using PeldaTix.Capsized;
-using PeldaTix.Tools;
 using PeldaTix.Properties;
 using PeldaTix.XNA;
 

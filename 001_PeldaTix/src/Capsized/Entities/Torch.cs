@@ -4,6 +4,7 @@ using FarseerGames.FarseerPhysics.Factories;
 using Microsoft.Xna.Framework;
 using Microsoft.Xna.Framework.Graphics;
 using FarseerGames.FarseerPhysics.Collisions;
+using FarseerGames.FarseerPhysics;
 using Microsoft.Xna.Framework.Audio;
 
 namespace PeldaTix.Capsized.Entities

@@ -9,7 +9,6 @@ using FarseerGames.FarseerPhysics;
 using FarseerGames.FarseerPhysics.Dynamics;
 using FarseerGames.FarseerPhysics.Factories;
 using FarseerGames.FarseerPhysics.Collisions;
-using FarseerGames.GeometryAlgorithms;
 using ProjectMercury;
 using ProjectMercury.Emitters;
 using ProjectMercury.Renderers;

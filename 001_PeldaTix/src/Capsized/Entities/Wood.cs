@@ -8,7 +8,6 @@ using FarseerGames.FarseerPhysics.Mathematics;
 using FarseerGames.FarseerPhysics.Factories;
 using System;
 using PeldaTix.Properties;
-using PeldaTix.Tools;
 using PeldaTix.Capsized.Weapons;
 
 

@@ -9,7 +9,6 @@ using Microsoft.Xna.Framework.Input;
 using Microsoft.Xna.Framework.Audio;
 
 using PeldaTix.XNA;
-using PeldaTix.XNA.Particles;
 
 namespace PeldaTix.Capsized.Weapons
 {

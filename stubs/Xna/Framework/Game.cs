@@ -1,0 +1,292 @@
+// Stand-in for XNA 3.1 (Microsoft.Xna.Framework): Game, the fixed-step loop in a Windows Forms window.
+// Run() opens the window and loops until Exit(); Tick() steps one frame without a window (tests).
+using System;
+using System.Collections.Generic;
+using System.Diagnostics;
+using System.Threading;
+using Microsoft.Xna.Framework.Content;
+using Microsoft.Xna.Framework.Graphics;
+
+namespace Microsoft.Xna.Framework
+{
+    public class Game : IDisposable
+    {
+        private const int MaxCatchUpUpdates = 5;
+
+        private readonly GameComponentCollection components = new GameComponentCollection();
+        private readonly GameServiceContainer services = new GameServiceContainer();
+        private readonly GameWindow window = new GameWindow();
+        private readonly Stopwatch clock = new Stopwatch();
+        private bool started;
+        private bool initialized;
+        private bool exitRequested;
+        private bool isMouseVisible;
+        private TimeSpan lastClock;
+        private TimeSpan pending;
+        private TimeSpan totalRealTime;
+        private TimeSpan totalGameTime;
+
+        public Game()
+        {
+            Content = new ContentManager(services);
+            IsFixedTimeStep = true;
+            TargetElapsedTime = TimeSpan.FromTicks(166667);
+            components.ComponentAdded += delegate(object sender, GameComponentCollectionEventArgs e)
+            {
+                if (initialized)
+                {
+                    e.GameComponent.Initialize();
+                }
+            };
+        }
+
+        public GameComponentCollection Components { get { return components; } }
+        public GameServiceContainer Services { get { return services; } }
+        public ContentManager Content { get; set; }
+        public GameWindow Window { get { return window; } }
+        public bool IsFixedTimeStep { get; set; }
+        public TimeSpan TargetElapsedTime { get; set; }
+
+        /// <summary>True while the window has the focus; always true without a window (tests).</summary>
+        public bool IsActive { get { return window.IsActive; } }
+
+        public bool IsMouseVisible
+        {
+            get { return isMouseVisible; }
+            set
+            {
+                isMouseVisible = value;
+                window.SetMouseVisible(value);
+            }
+        }
+
+        public GraphicsDevice GraphicsDevice
+        {
+            get
+            {
+                IGraphicsDeviceService service = (IGraphicsDeviceService)services.GetService(typeof(IGraphicsDeviceService));
+                return service == null ? null : service.GraphicsDevice;
+            }
+        }
+
+        /// <summary>Opens the window and runs Update and Draw until Exit() or the window closes.</summary>
+        public void Run()
+        {
+            if (!started)
+            {
+                StartUp(true);
+            }
+            clock.Restart();
+            lastClock = TimeSpan.Zero;
+            while (!exitRequested && window.Pump())
+            {
+                RunFrame();
+            }
+            UnloadContent();
+            window.Close();
+        }
+
+        /// <summary>Steps one frame (one Update of TargetElapsedTime, then Draw); starts the game
+        /// without a window first if it was never started.</summary>
+        public void Tick()
+        {
+            if (!started)
+            {
+                StartUp(false);
+            }
+            Step(TargetElapsedTime, TargetElapsedTime, false, true);
+        }
+
+        /// <summary>Ends Run() after the current frame; never ends the process.</summary>
+        public void Exit()
+        {
+            exitRequested = true;
+        }
+
+        public void ResetElapsedTime()
+        {
+            lastClock = clock.Elapsed;
+            pending = TimeSpan.Zero;
+        }
+
+        protected virtual void Initialize()
+        {
+            initialized = true;
+            foreach (IGameComponent component in new List<IGameComponent>(components))
+            {
+                component.Initialize();
+            }
+            if (GraphicsDevice != null)
+            {
+                LoadContent();
+            }
+        }
+
+        protected virtual void LoadContent()
+        {
+        }
+
+        protected virtual void UnloadContent()
+        {
+        }
+
+        protected virtual void Update(GameTime gameTime)
+        {
+            List<IUpdateable> list = new List<IUpdateable>();
+            foreach (IGameComponent component in components)
+            {
+                IUpdateable updateable = component as IUpdateable;
+                if (updateable != null)
+                {
+                    list.Add(updateable);
+                }
+            }
+            StableSort(list, delegate(IUpdateable a, IUpdateable b) { return a.UpdateOrder.CompareTo(b.UpdateOrder); });
+            foreach (IUpdateable updateable in list)
+            {
+                if (updateable.Enabled)
+                {
+                    updateable.Update(gameTime);
+                }
+            }
+        }
+
+        protected virtual void Draw(GameTime gameTime)
+        {
+            List<IDrawable> list = new List<IDrawable>();
+            foreach (IGameComponent component in components)
+            {
+                IDrawable drawable = component as IDrawable;
+                if (drawable != null)
+                {
+                    list.Add(drawable);
+                }
+            }
+            StableSort(list, delegate(IDrawable a, IDrawable b) { return a.DrawOrder.CompareTo(b.DrawOrder); });
+            foreach (IDrawable drawable in list)
+            {
+                if (drawable.Visible)
+                {
+                    drawable.Draw(gameTime);
+                }
+            }
+        }
+
+        private static void StableSort<T>(List<T> list, Comparison<T> comparison)
+        {
+            for (int i = 1; i < list.Count; i++)
+            {
+                T item = list[i];
+                int j = i - 1;
+                while (j >= 0 && comparison(list[j], item) > 0)
+                {
+                    list[j + 1] = list[j];
+                    j--;
+                }
+                list[j + 1] = item;
+            }
+        }
+
+        /// <summary>Creates the device, opens the window if asked (once the back buffer size is
+        /// known), then initializes the game and its components.</summary>
+        private void StartUp(bool openWindow)
+        {
+            started = true;
+            IGraphicsDeviceManager manager = (IGraphicsDeviceManager)services.GetService(typeof(IGraphicsDeviceManager));
+            if (manager != null)
+            {
+                manager.CreateDevice();
+            }
+            if (openWindow)
+            {
+                window.Open();
+                window.SetMouseVisible(isMouseVisible);
+            }
+            Initialize();
+        }
+
+        private void RunFrame()
+        {
+            TimeSpan now = clock.Elapsed;
+            TimeSpan real = now - lastClock;
+            lastClock = now;
+            if (!IsFixedTimeStep)
+            {
+                Step(real, real, false, true);
+                return;
+            }
+            pending += real;
+            if (pending < TargetElapsedTime)
+            {
+                Thread.Sleep(Math.Max(1, (int)(TargetElapsedTime - pending).TotalMilliseconds));
+                return;
+            }
+            int updates = 0;
+            while (pending >= TargetElapsedTime && updates < MaxCatchUpUpdates && !exitRequested)
+            {
+                pending -= TargetElapsedTime;
+                updates++;
+                Step(TargetElapsedTime, updates == 1 ? real : TimeSpan.Zero, updates > 1, false);
+            }
+            bool slow = pending >= TargetElapsedTime;
+            if (slow)
+            {
+                pending = TimeSpan.Zero;
+            }
+            if (!exitRequested)
+            {
+                DrawFrame(new GameTime(totalRealTime, real, totalGameTime, TargetElapsedTime, slow));
+            }
+        }
+
+        private void Step(TimeSpan elapsedGame, TimeSpan elapsedReal, bool slow, bool draw)
+        {
+            totalRealTime += elapsedReal;
+            totalGameTime += elapsedGame;
+            GameTime gameTime = new GameTime(totalRealTime, elapsedReal, totalGameTime, elapsedGame, slow);
+            Update(gameTime);
+            if (draw && !exitRequested)
+            {
+                DrawFrame(gameTime);
+            }
+        }
+
+        private void DrawFrame(GameTime gameTime)
+        {
+            Draw(gameTime);
+            if (GraphicsDevice != null)
+            {
+                GraphicsDevice.Present();
+            }
+        }
+
+        public void Dispose()
+        {
+            Dispose(true);
+            GC.SuppressFinalize(this);
+        }
+
+        protected virtual void Dispose(bool disposing)
+        {
+            if (!disposing)
+            {
+                return;
+            }
+            foreach (IGameComponent component in new List<IGameComponent>(components))
+            {
+                IDisposable disposable = component as IDisposable;
+                if (disposable != null)
+                {
+                    disposable.Dispose();
+                }
+            }
+            Content.Unload();
+            IDisposable manager = services.GetService(typeof(IGraphicsDeviceManager)) as IDisposable;
+            if (manager != null)
+            {
+                manager.Dispose();
+            }
+            window.Close();
+        }
+    }
+}

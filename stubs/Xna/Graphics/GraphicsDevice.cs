@@ -1,0 +1,178 @@
+// Stand-in for XNA 3.1 (Microsoft.Xna.Framework.Graphics): GraphicsDevice. The back buffer is a
+// System.Drawing bitmap; SetRenderTarget switches drawing to a render target's bitmap; Present()
+// shows the back buffer in the game window. Render states are kept for the callers to read.
+using System;
+using System.Drawing;
+using System.Drawing.Imaging;
+
+namespace Microsoft.Xna.Framework.Graphics
+{
+    public interface IGraphicsDeviceService
+    {
+        GraphicsDevice GraphicsDevice { get; }
+    }
+
+    public class PresentationParameters
+    {
+        public int BackBufferWidth { get; set; }
+        public int BackBufferHeight { get; set; }
+        public bool IsFullScreen { get; set; }
+        public MultiSampleType MultiSampleType { get; set; }
+        public int MultiSampleQuality { get; set; }
+        public RenderTargetUsage RenderTargetUsage { get; set; }
+    }
+
+    public struct Viewport
+    {
+        public int X;
+        public int Y;
+        public int Width;
+        public int Height;
+    }
+
+    public class RenderState
+    {
+        public RenderState()
+        {
+            ColorWriteChannels = ColorWriteChannels.All;
+            SourceBlend = Blend.SourceAlpha;
+            DestinationBlend = Blend.InverseSourceAlpha;
+            BlendFunction = BlendFunction.Add;
+        }
+
+        public ColorWriteChannels ColorWriteChannels { get; set; }
+        public Blend SourceBlend { get; set; }
+        public Blend DestinationBlend { get; set; }
+        public BlendFunction BlendFunction { get; set; }
+        public bool SeparateAlphaBlendEnabled { get; set; }
+    }
+
+    public class SamplerState
+    {
+        public SamplerState()
+        {
+            AddressU = TextureAddressMode.Clamp;
+            AddressV = TextureAddressMode.Clamp;
+        }
+
+        public TextureAddressMode AddressU { get; set; }
+        public TextureAddressMode AddressV { get; set; }
+    }
+
+    public class SamplerStateCollection
+    {
+        private readonly SamplerState[] states = { new SamplerState(), new SamplerState(), new SamplerState(), new SamplerState() };
+
+        public SamplerState this[int index]
+        {
+            get { return states[index]; }
+        }
+    }
+
+    public class GraphicsDevice : IDisposable
+    {
+        private readonly GameWindow window;
+        private Bitmap backBuffer;
+        private RenderTarget2D renderTarget;
+
+        internal GraphicsDevice(PresentationParameters presentationParameters, GameWindow window)
+        {
+            PresentationParameters = presentationParameters;
+            RenderState = new RenderState();
+            SamplerStates = new SamplerStateCollection();
+            this.window = window;
+            backBuffer = NewBitmap(presentationParameters.BackBufferWidth, presentationParameters.BackBufferHeight);
+        }
+
+        public PresentationParameters PresentationParameters { get; private set; }
+        public RenderState RenderState { get; private set; }
+        public SamplerStateCollection SamplerStates { get; private set; }
+        public bool IsDisposed { get; private set; }
+
+        /// <summary>The whole of the current target (back buffer or render target).</summary>
+        public Viewport Viewport
+        {
+            get
+            {
+                Bitmap target = Target;
+                Viewport viewport = new Viewport();
+                viewport.Width = target.Width;
+                viewport.Height = target.Height;
+                return viewport;
+            }
+        }
+
+        /// <summary>The bitmap drawing goes to now.</summary>
+        internal Bitmap Target
+        {
+            get { return renderTarget != null ? renderTarget.Bitmap : backBuffer; }
+        }
+
+        internal Bitmap BackBuffer
+        {
+            get { return backBuffer; }
+        }
+
+        internal static Bitmap NewBitmap(int width, int height)
+        {
+            return new Bitmap(Math.Max(1, width), Math.Max(1, height), PixelFormat.Format32bppPArgb);
+        }
+
+        public void Clear(Color color)
+        {
+            using (System.Drawing.Graphics g = System.Drawing.Graphics.FromImage(Target))
+            {
+                g.Clear(System.Drawing.Color.FromArgb((int)color.PackedValue));
+            }
+        }
+
+        /// <summary>Only the colour target exists here, so the depth and stencil values are ignored.</summary>
+        public void Clear(ClearOptions options, Color color, float depth, int stencil)
+        {
+            if ((options & ClearOptions.Target) != 0)
+            {
+                Clear(color);
+            }
+        }
+
+        public void SetRenderTarget(int renderTargetIndex, RenderTarget2D renderTarget)
+        {
+            this.renderTarget = renderTarget;
+        }
+
+        /// <summary>Copies the back buffer into the texture.</summary>
+        public void ResolveBackBuffer(ResolveTexture2D resolveTarget)
+        {
+            using (System.Drawing.Graphics g = System.Drawing.Graphics.FromImage(resolveTarget.Bitmap))
+            {
+                g.CompositingMode = System.Drawing.Drawing2D.CompositingMode.SourceCopy;
+                g.DrawImageUnscaled(backBuffer, 0, 0);
+            }
+        }
+
+        public void Present()
+        {
+            if (window != null)
+            {
+                window.Present(backBuffer);
+            }
+        }
+
+        /// <summary>Gives the back buffer a new size (GraphicsDeviceManager.ApplyChanges).</summary>
+        internal void Reset(int width, int height, bool isFullScreen)
+        {
+            PresentationParameters.BackBufferWidth = width;
+            PresentationParameters.BackBufferHeight = height;
+            PresentationParameters.IsFullScreen = isFullScreen;
+            if (backBuffer.Width != width || backBuffer.Height != height)
+            {
+                backBuffer = NewBitmap(width, height);
+            }
+        }
+
+        public void Dispose()
+        {
+            IsDisposed = true;
+        }
+    }
+}
