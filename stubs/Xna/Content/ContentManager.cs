@@ -26,11 +26,8 @@ namespace Microsoft.Xna.Framework.Content
 
         public ContentManager(IServiceProvider serviceProvider, string rootDirectory)
         {
-            ServiceProvider = serviceProvider;
             RootDirectory = rootDirectory;
         }
-
-        public IServiceProvider ServiceProvider { get; private set; }
 
         public string RootDirectory { get; set; }
 

@@ -207,20 +207,19 @@ namespace Microsoft.Xna.Framework
 
         private void RunFrame()
         {
-            TimeSpan now = clock.Elapsed;
-            TimeSpan real = now - lastClock;
-            lastClock = now;
+            TimeSpan real = clock.Elapsed - lastClock;
+            if (IsFixedTimeStep && pending + real < TargetElapsedTime)
+            {
+                Thread.Sleep(Math.Max(1, (int)(TargetElapsedTime - pending - real).TotalMilliseconds));
+                return;
+            }
+            lastClock += real;
             if (!IsFixedTimeStep)
             {
                 Step(real, real, false, true);
                 return;
             }
             pending += real;
-            if (pending < TargetElapsedTime)
-            {
-                Thread.Sleep(Math.Max(1, (int)(TargetElapsedTime - pending).TotalMilliseconds));
-                return;
-            }
             int updates = 0;
             while (pending >= TargetElapsedTime && updates < MaxCatchUpUpdates && !exitRequested)
             {
@@ -244,6 +243,7 @@ namespace Microsoft.Xna.Framework
             totalRealTime += elapsedReal;
             totalGameTime += elapsedGame;
             GameTime gameTime = new GameTime(totalRealTime, elapsedReal, totalGameTime, elapsedGame, slow);
+            Microsoft.Xna.Framework.Media.MediaPlayer.Update();
             Update(gameTime);
             if (draw && !exitRequested)
             {

@@ -132,7 +132,6 @@ namespace Microsoft.Xna.Framework
     public sealed class GameComponentCollection : Collection<IGameComponent>
     {
         public event EventHandler<GameComponentCollectionEventArgs> ComponentAdded;
-        public event EventHandler<GameComponentCollectionEventArgs> ComponentRemoved;
 
         protected override void InsertItem(int index, IGameComponent item)
         {
@@ -140,16 +139,6 @@ namespace Microsoft.Xna.Framework
             if (ComponentAdded != null)
             {
                 ComponentAdded(this, new GameComponentCollectionEventArgs(item));
-            }
-        }
-
-        protected override void RemoveItem(int index)
-        {
-            IGameComponent item = this[index];
-            base.RemoveItem(index);
-            if (ComponentRemoved != null)
-            {
-                ComponentRemoved(this, new GameComponentCollectionEventArgs(item));
             }
         }
     }

@@ -55,9 +55,7 @@ namespace Microsoft.Xna.Framework
         internal void Open()
         {
             form = new GameForm(this);
-            Mouse.Window = this;
             form.Text = title;
-            form.ClientSize = new Size(width, height);
             form.FormClosed += delegate { closed = true; };
             form.Activated += delegate { active = true; };
             form.Deactivate += delegate
@@ -89,7 +87,6 @@ namespace Microsoft.Xna.Framework
         {
             if (form != null)
             {
-                Mouse.Window = null;
                 DropScreen();
                 if (!form.IsDisposed)
                 {
@@ -133,16 +130,6 @@ namespace Microsoft.Xna.Framework
             else
             {
                 Cursor.Show();
-            }
-        }
-
-        /// <summary>Moves the system cursor to a back buffer position.</summary>
-        internal void SetCursor(int x, int y)
-        {
-            if (form != null)
-            {
-                Size client = form.ClientSize;
-                Cursor.Position = form.PointToScreen(new System.Drawing.Point(x * client.Width / width, y * client.Height / height));
             }
         }
 

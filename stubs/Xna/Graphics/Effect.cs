@@ -15,7 +15,7 @@ namespace Microsoft.Xna.Framework.Graphics
         }
 
         public EffectParameterCollection Parameters { get; private set; }
-        public EffectTechnique CurrentTechnique { get; set; }
+        public EffectTechnique CurrentTechnique { get; private set; }
 
         public void Begin()
         {

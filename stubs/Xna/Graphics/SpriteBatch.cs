@@ -145,7 +145,8 @@ namespace Microsoft.Xna.Framework.Graphics
         }
 
         /// <summary>Sets the transform for a sprite: the batch matrix, then position, rotation,
-        /// scale and origin (in source pixels), as XNA places a sprite.</summary>
+        /// scale and origin (in source pixels), as XNA places a sprite. A sprite squashed to
+        /// nothing (or placed at NaN) leaves a transform GDI+ refuses, and is not drawn.</summary>
         private void Place(float x, float y, float rotation, Vector2 origin, float scaleX, float scaleY)
         {
             spriteTransform.Reset();
@@ -165,7 +166,7 @@ namespace Microsoft.Xna.Framework.Graphics
             {
                 throw new ArgumentNullException("texture");
             }
-            if (!Visible(color) || scaleX == 0f || scaleY == 0f)
+            if (!Visible(color))
             {
                 return;
             }
@@ -185,12 +186,22 @@ namespace Microsoft.Xna.Framework.Graphics
                 spriteTransform.Translate(0f, source.Height);
                 spriteTransform.Scale(1f, -1f);
             }
+            if (!spriteTransform.IsInvertible)
+            {
+                return;
+            }
             graphics.Transform = spriteTransform;
             RectangleF area = new RectangleF(0f, 0f, source.Width, source.Height);
             if (texture.PlainWhite)
             {
-                brush.Color = System.Drawing.Color.FromArgb((int)color.PackedValue);
+                // A placeholder has no art: a faint fill and a thin outline in its tint, so that
+                // full-screen panels don't hide what is drawn over them.
+                brush.Color = System.Drawing.Color.FromArgb(color.A / 5, color.R, color.G, color.B);
                 graphics.FillRectangle(brush, area);
+                using (Pen pen = new Pen(System.Drawing.Color.FromArgb(color.A, color.R, color.G, color.B), 0f))
+                {
+                    graphics.DrawRectangle(pen, 0, 0, area.Width, area.Height);
+                }
                 return;
             }
             bool inside = source.X >= 0 && source.Y >= 0 && source.Right <= texture.Width && source.Bottom <= texture.Height;
@@ -247,6 +258,10 @@ namespace Microsoft.Xna.Framework.Graphics
                 return;
             }
             Place(position.X, position.Y, rotation, origin, scaleX, scaleY);
+            if (!spriteTransform.IsInvertible)
+            {
+                return;
+            }
             graphics.Transform = spriteTransform;
             brush.Color = System.Drawing.Color.FromArgb((int)color.PackedValue);
             spriteFont.Draw(graphics, text, brush);

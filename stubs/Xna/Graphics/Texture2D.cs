@@ -39,7 +39,6 @@ namespace Microsoft.Xna.Framework.Graphics
         public string Name { get; set; }
         public int Width { get { return Bitmap.Width; } }
         public int Height { get { return Bitmap.Height; } }
-        public bool IsDisposed { get; private set; }
 
         public void GetData<T>(T[] data) where T : struct
         {
@@ -106,9 +105,10 @@ namespace Microsoft.Xna.Framework.Graphics
             return (int)((a << 24) | (r << 16) | (g << 8) | b);
         }
 
+        /// <summary>The bitmap is left to the garbage collector: a texture may still be drawn
+        /// after its content manager unloaded it.</summary>
         public void Dispose()
         {
-            IsDisposed = true;
         }
     }
 
@@ -140,7 +140,6 @@ namespace Microsoft.Xna.Framework.Graphics
 
         public int Width { get { return texture.Width; } }
         public int Height { get { return texture.Height; } }
-        public bool IsDisposed { get; private set; }
 
         public Texture2D GetTexture()
         {
@@ -149,7 +148,6 @@ namespace Microsoft.Xna.Framework.Graphics
 
         public void Dispose()
         {
-            IsDisposed = true;
         }
     }
 }

@@ -4,12 +4,6 @@ using System.Collections.Generic;
 
 namespace Microsoft.Xna.Framework.Input
 {
-    public enum KeyState
-    {
-        Up,
-        Down
-    }
-
     public struct KeyboardState
     {
         // One bit per key code (0-255).
@@ -22,11 +16,6 @@ namespace Microsoft.Xna.Framework.Input
             {
                 Set(key, true);
             }
-        }
-
-        public KeyState this[Keys key]
-        {
-            get { return IsKeyDown(key) ? KeyState.Down : KeyState.Up; }
         }
 
         public bool IsKeyDown(Keys key)

@@ -41,9 +41,6 @@ namespace Microsoft.Xna.Framework.Input
     {
         private static MouseState current;
 
-        /// <summary>Set while a game window is open, so that SetPosition moves the real cursor.</summary>
-        internal static GameWindow Window { get; set; }
-
         public static MouseState GetState()
         {
             return current;
@@ -53,15 +50,6 @@ namespace Microsoft.Xna.Framework.Input
         public static void SetState(MouseState state)
         {
             current = state;
-        }
-
-        public static void SetPosition(int x, int y)
-        {
-            current = new MouseState(x, y, current.ScrollWheelValue, current.LeftButton, current.MiddleButton, current.RightButton, current.XButton1, current.XButton2);
-            if (Window != null)
-            {
-                Window.SetCursor(x, y);
-            }
         }
 
         /// <summary>A mouse event from the window: new position, and a button pressed or released.</summary>
