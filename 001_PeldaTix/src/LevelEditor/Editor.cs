@@ -221,11 +221,12 @@ namespace PeldaTix.LevelEditor
             }
             SpriteBatch.End();
 
+            // Below the developer frame-rate counter in the top-left corner.
             SpriteBatch.Begin();
-            SpriteBatch.DrawString(font, Help, new Vector2(20, 20), Color.White);
+            SpriteBatch.DrawString(font, Help, new Vector2(20, 50), Color.White);
             if (StatusTime > gametime.TotalSeconds)
             {
-                SpriteBatch.DrawString(font, Status, new Vector2(20, 20 + font.MeasureString(Help).Y), Color.Yellow);
+                SpriteBatch.DrawString(font, Status, new Vector2(20, 50 + font.MeasureString(Help).Y), Color.Yellow);
             }
             SpriteBatch.End();
         }
