@@ -135,9 +135,15 @@ namespace Microsoft.Xna.Framework.Graphics
             }
         }
 
+        /// <summary>The game's render targets are made without a RenderTargetUsage, so they keep the
+        /// default DiscardContents: what was drawn into one before is gone once it is set again.</summary>
         public void SetRenderTarget(int renderTargetIndex, RenderTarget2D renderTarget)
         {
             this.renderTarget = renderTarget;
+            if (renderTarget != null)
+            {
+                Clear(Color.TransparentBlack);
+            }
         }
 
         /// <summary>Copies the back buffer into the texture.</summary>
