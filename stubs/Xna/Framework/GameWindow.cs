@@ -180,8 +180,9 @@ namespace Microsoft.Xna.Framework
         {
             if (fullScreen)
             {
+                // Covers the screen by its bounds: maximizing needs a window manager.
                 form.FormBorderStyle = FormBorderStyle.None;
-                form.WindowState = FormWindowState.Maximized;
+                form.Bounds = Screen.FromControl(form).Bounds;
             }
             else
             {
