@@ -113,7 +113,7 @@ namespace PeldaTix.NewMenu
                 {
                     MapName = "CRATER";
                     MapFile = "Armless_Crater";
-                    if (ScreenManager.LoadSaveConfig.GameCfg.LevelInfos[7].ArmlessTime > 0) { LevelMenuEntry.Info = PeldaTix.Properties.Resources.BestTime + ": " + ScreenManager.LoadSaveConfig.GameCfg.LevelInfos[7].ArmlessTime.ToString() + " seconds"; } if (!ScreenManager.LoadSaveConfig.GameCfg.LevelInfos[7].Beaten) { NoMapAccess = true; } 
+                    if (ScreenManager.LoadSaveConfig.GameCfg.LevelInfos[9].ArmlessTime > 0) { LevelMenuEntry.Info = PeldaTix.Properties.Resources.BestTime + ": " + ScreenManager.LoadSaveConfig.GameCfg.LevelInfos[9].ArmlessTime.ToString() + " seconds"; } if (!ScreenManager.LoadSaveConfig.GameCfg.LevelInfos[9].Beaten) { NoMapAccess = true; } 
                 }
             } 
            else if (Gametype == GameType.SURVIVAL)
@@ -128,14 +128,12 @@ namespace PeldaTix.NewMenu
                 else if (MenuIndex == 1)
                 {
                     MapName = "CHASM";
-                    MapFile = "Survival_Chasm"; LevelMenuEntry.Info = PeldaTix.Properties.Resources.BestScore + ": " + ScreenManager.LoadSaveConfig.GameCfg.LevelInfos[5].SurvivalScore.ToString();
-                    if (!ScreenManager.LoadSaveConfig.GameCfg.LevelInfos[5].Beaten){NoMapAccess = true;}
+                    MapFile = "Survival_Chasm"; LevelMenuEntry.Info = PeldaTix.Properties.Resources.BestScore + ": " + ScreenManager.LoadSaveConfig.GameCfg.LevelInfos[4].SurvivalScore.ToString();
+                    if (!ScreenManager.LoadSaveConfig.GameCfg.LevelInfos[4].Beaten){NoMapAccess = true;}
                 }
                 else if (MenuIndex == 2)
                 {
                     MapName = "HUNT";
-                    // HUNT reads the same LevelInfos entry as CHASM for both score and lock, so
-                    // both maps show the same best score and unlock together.
                     MapFile = "Survival_Hunt"; LevelMenuEntry.Info = PeldaTix.Properties.Resources.BestScore + ": " + ScreenManager.LoadSaveConfig.GameCfg.LevelInfos[5].SurvivalScore.ToString();
                     if (!ScreenManager.LoadSaveConfig.GameCfg.LevelInfos[5].Beaten){NoMapAccess = true;}
                 }

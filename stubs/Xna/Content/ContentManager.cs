@@ -58,7 +58,7 @@ namespace Microsoft.Xna.Framework.Content
             else if (typeof(T) == typeof(SpriteFont))
             {
                 Match size = Regex.Match(Path.GetFileName(name), "[0-9]+");
-                asset = new SpriteFont(size.Success ? int.Parse(size.Value) : DefaultFontSize);
+                asset = new SpriteFont(size.Success ? int.Parse(size.Value) : DefaultFontSize, name.EndsWith("Strike"));
             }
             else if (typeof(T) == typeof(Effect))
             {

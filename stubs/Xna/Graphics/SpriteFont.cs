@@ -1,5 +1,5 @@
 // Stand-in for XNA 3.1 (Microsoft.Xna.Framework.Graphics): SpriteFont, a System.Drawing font of a
-// given pixel size (no font files are shipped).
+// given pixel size, struck through for the game's "Strike" fonts (no font files are shipped).
 using System;
 using System.Drawing;
 using System.Text;
@@ -12,9 +12,9 @@ namespace Microsoft.Xna.Framework.Graphics
         private readonly Font font;
         private readonly StringFormat format;
 
-        internal SpriteFont(float pixelSize)
+        internal SpriteFont(float pixelSize, bool strikeout)
         {
-            font = new Font(FontFamily.GenericSansSerif, pixelSize, GraphicsUnit.Pixel);
+            font = new Font(FontFamily.GenericSansSerif, pixelSize, strikeout ? FontStyle.Strikeout : FontStyle.Regular, GraphicsUnit.Pixel);
             format = (StringFormat)StringFormat.GenericTypographic.Clone();
             format.FormatFlags |= StringFormatFlags.MeasureTrailingSpaces | StringFormatFlags.NoWrap;
             LineSpacing = (int)Math.Ceiling(font.GetHeight());
