@@ -1,6 +1,5 @@
 using System.Collections.Generic;
 using System.Linq;
-using System.Reflection;
 using Microsoft.Xna.Framework;
 using Microsoft.Xna.Framework.Input;
 using PeldaTix.Capsized;
@@ -48,21 +47,6 @@ namespace PeldaTix.Tests
                 return game.Top<Engine>() != null && game.Top<Engine>().gameStarted;
             }, what: "match begun");
             return (CapsizedGame)game.Top<Engine>().Gamecode;
-        }
-
-        /// <summary>Points the mouse at a world position with the buttons down or up.</summary>
-        static void Aim(CapsizedGame code, Vector2 at, bool left, bool right)
-        {
-            Vector2 screen = Vector2.Transform(at, code.Camera1.Transform);
-            Mouse.SetState(new MouseState((int)screen.X, (int)screen.Y, 0, left ? ButtonState.Pressed : ButtonState.Released,
-                ButtonState.Released, right ? ButtonState.Pressed : ButtonState.Released, ButtonState.Released, ButtonState.Released));
-        }
-
-        static string Message(GameHarness game)
-        {
-            MessageBoxScreen box = game.Top<MessageBoxScreen>();
-            return box == null ? null : (string)typeof(MessageBoxScreen)
-                .GetField("message", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(box);
         }
 
         static LevelInfo Info(GameHarness game, string level)
@@ -131,9 +115,9 @@ namespace PeldaTix.Tests
                     score = System.Math.Max(score, player.Score);
                     seen.UnionWith(game.Top<Engine>().Enemies.Select(e => e.GetType().Name));
                     if (score == 0)
-                        Aim(code, target == null ? player.Body.Position : target.Body.Position, frame++ % 10 < 5, false);
+                        GameHarness.Aim(code.Camera1, target == null ? player.Body.Position : target.Body.Position, frame++ % 10 < 5, false);
                     else
-                        Aim(code, player.Body.Position + new Vector2(0, 80), false, frame++ % 60 < 50);
+                        GameHarness.Aim(code.Camera1, player.Body.Position + new Vector2(0, 80), false, frame++ % 60 < 50);
                     return player.dead;
                 }, 3000, "death");
                 // The walkers' group (GreenBlastSmall is a priest's shot).
@@ -156,7 +140,7 @@ namespace PeldaTix.Tests
                 int frame = 0;
                 game.TickUntil(() =>
                 {
-                    Aim(code, code.Player1Ent.Body.Position + new Vector2(300, -300), frame++ % 10 < 5, false);
+                    GameHarness.Aim(code.Camera1, code.Player1Ent.Body.Position + new Vector2(300, -300), frame++ % 10 < 5, false);
                     return game.Top<LevelComplete>() != null;
                 }, 2000, "every enemy dead");
                 Assert.Equal(0, code.Player1Shots);
@@ -170,7 +154,7 @@ namespace PeldaTix.Tests
             using (GameHarness game = OpenCampaign())
             {
                 ChooseMode(game, 4);
-                Assert.Equal("Two Gamepads need to be connected to play Duel", Message(game));
+                Assert.Equal("Two Gamepads need to be connected to play Duel", game.Message());
                 game.Press(Keys.Enter);
                 GamePad.SetState(PlayerIndex.One, new GamePadState(Vector2.Zero, Vector2.Zero, 0, 0));
                 GamePad.SetState(PlayerIndex.Two, new GamePadState(Vector2.Zero, Vector2.Zero, 0, 0));
@@ -215,12 +199,12 @@ namespace PeldaTix.Tests
             }))
             {
                 ChooseMode(game, mode);
-                if (Message(game) == null)
+                if (game.Message() == null)
                 {
                     PressStart(game, Enumerable.Repeat(Keys.Enter, maps).Concat(new[] { Keys.Up, Keys.Up }).ToArray());
-                    game.TickUntil(() => Message(game) != null || game.Top<Engine>() != null, what: "start");
+                    game.TickUntil(() => game.Message() != null || game.Top<Engine>() != null, what: "start");
                 }
-                Assert.Equal(expected, Message(game) ?? game.Top<Engine>().Level);
+                Assert.Equal(expected, game.Message() ?? game.Top<Engine>().Level);
             }
         }
     }

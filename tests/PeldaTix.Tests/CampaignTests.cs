@@ -1,5 +1,4 @@
 using System;
-using System.Reflection;
 using Microsoft.Xna.Framework.Input;
 using PeldaTix.Capsized;
 using PeldaTix.NewMenu;
@@ -202,10 +201,7 @@ namespace PeldaTix.Tests
         static string StartedOrRefused(GameHarness game)
         {
             game.TickUntil(() => game.Top<Engine>() != null || game.Top<MessageBoxScreen>() != null, what: "level or message");
-            MessageBoxScreen box = game.Top<MessageBoxScreen>();
-            if (box == null)
-                return game.Top<Engine>().Level;
-            return (string)typeof(MessageBoxScreen).GetField("message", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(box);
+            return game.Message() ?? game.Top<Engine>().Level;
         }
     }
 }

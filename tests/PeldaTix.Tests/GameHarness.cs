@@ -1,6 +1,7 @@
 using System;
 using System.IO;
 using System.Linq;
+using System.Reflection;
 using System.Runtime.Serialization.Formatters.Binary;
 using Microsoft.Xna.Framework;
 using Microsoft.Xna.Framework.Input;
@@ -85,6 +86,23 @@ namespace PeldaTix.Tests
             Tick();
             Keyboard.SetState(new KeyboardState());
             Tick();
+        }
+
+        /// <summary>The text of the topmost message box, or null when none is open.</summary>
+        public string Message()
+        {
+            MessageBoxScreen box = Top<MessageBoxScreen>();
+            return box == null ? null : (string)typeof(MessageBoxScreen)
+                .GetField("message", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(box);
+        }
+
+        /// <summary>Points the mouse at a world point through the camera, with the buttons and wheel given.</summary>
+        public static void Aim(Camera camera, Vector2 world, bool left = false, bool right = false, int wheel = 0)
+        {
+            Vector2 screen = Vector2.Transform(world, camera.Transform);
+            ButtonState up = ButtonState.Released;
+            Mouse.SetState(new MouseState((int)screen.X, (int)screen.Y, wheel, left ? ButtonState.Pressed : up, up,
+                right ? ButtonState.Pressed : up, up, up));
         }
 
         /// <summary>Reads a config file of Content as the game writes it.</summary>

@@ -109,7 +109,7 @@ namespace PeldaTix.Tests
             {
                 CapsizedGame level = Play(game, "Interference");
                 Player player = level.Player1Ent;
-                Aim(game, level, new Vector2(50, player.Body.Position.Y - 20));
+                GameHarness.Aim(level.Camera1, new Vector2(50, player.Body.Position.Y - 20));
                 game.Press(Bind(game).Hook.Key);
                 game.TickUntil(() => player.Body.Position.X < 250, 120, "pulled to the left wall");
                 Assert.NotNull(player.Hook_main);
@@ -121,7 +121,7 @@ namespace PeldaTix.Tests
                 game.TickUntil(() => player.Body.Position.X > boulder.Body.Position.X - 350, 900, "walk to the boulder");
                 Keyboard.SetState(new KeyboardState());
                 Vector2 lying = boulder.Body.Position;
-                Aim(game, level, lying);
+                GameHarness.Aim(level.Camera1, lying);
                 game.Press(Bind(game).Hook.Key);
                 game.TickUntil(() => Vector2.Distance(boulder.Body.Position, lying) > 100, 120, "boulder pulled");
                 Assert.NotNull(player.Hook_fixed);
@@ -146,12 +146,12 @@ namespace PeldaTix.Tests
                 game.Press(Keys.D1);
                 Assert.IsType<Blaster>(player.CurrentWeapon);
                 game.Tick(20);
-                Aim(game, level, player.Body.Position + new Vector2(300, -100), wheel: 120);
+                GameHarness.Aim(level.Camera1, player.Body.Position + new Vector2(300, -100), wheel: 120);
                 game.Tick(2);
                 Assert.IsType<Mortar>(player.CurrentWeapon);
 
                 float ammo = player.CurrentWeapon.Ammo;
-                Aim(game, level, player.Body.Position + new Vector2(300, -100), right: true, wheel: 120);
+                GameHarness.Aim(level.Camera1, player.Body.Position + new Vector2(300, -100), right: true, wheel: 120);
                 game.Tick(2);
                 Assert.True(player.CurrentWeapon.Ammo < ammo, "secondary fire");
 
@@ -159,7 +159,7 @@ namespace PeldaTix.Tests
                 for (int i = 0; i < 900 && !tribal.dead; i++)
                 {
                     player.health = 100;
-                    Aim(game, level, tribal.Body.Position, left: i % 2 == 0, wheel: 120);
+                    GameHarness.Aim(level.Camera1, tribal.Body.Position, left: i % 2 == 0, wheel: 120);
                     game.Tick();
                 }
                 Assert.True(tribal.dead, "the tribal outlived the shots");
@@ -279,14 +279,6 @@ namespace PeldaTix.Tests
             CapsizedGame level = (CapsizedGame)game.Top<Engine>().Gamecode;
             game.TickUntil(() => !level.Player1Ent.PlayerStarting && level.Player1Ent.onground, what: "player on the ground");
             return level;
-        }
-
-        /// <summary>Points the mouse at a world point, with the buttons given.</summary>
-        static void Aim(GameHarness game, CapsizedGame level, Vector2 world, bool left = false, bool right = false, int wheel = 0)
-        {
-            Vector2 screen = Vector2.Transform(world, level.Camera1.Transform);
-            ButtonState up = ButtonState.Released;
-            Mouse.SetState(new MouseState((int)screen.X, (int)screen.Y, wheel, left ? ButtonState.Pressed : up, up, right ? ButtonState.Pressed : up, up, up));
         }
     }
 }
