@@ -66,13 +66,17 @@ namespace PeldaTix.Tests
                 Assert.Equal("DM_Warren", game.Top<Engine>().Level);
                 Assert.Equal(4, code.Players.Count(p => p.BotThink));
                 bool waypoints = false;
+                int before = 0;
                 game.TickUntil(() =>
                 {
                     waypoints |= code.Players.Any(p => p.BotThink && p.AI_WaypointsHit.Count > 0);
-                    return game.Top<LevelComplete>() != null;
+                    if (game.Top<LevelComplete>() != null) return true;
+                    before = code.Players.Max(p => p.Score);
+                    return false;
                 }, 4000, "frag limit");
                 Assert.True(waypoints, "no bot reached a waypoint");
-                Assert.Equal(5, code.Players.Max(p => p.Score));
+                // One blast can take two frags in a step, so the limit is met in the step that ends it.
+                Assert.True(before < 5 && code.Players.Max(p => p.Score) >= 5, "ended at " + before);
                 game.TickUntil(() => { game.Press(Keys.Enter); return game.Top<Arcade>() != null; }, 1000, "arcade menu");
             }
         }
