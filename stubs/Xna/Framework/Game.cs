@@ -3,6 +3,7 @@
 using System;
 using System.Collections.Generic;
 using System.Diagnostics;
+using System.Linq;
 using System.Threading;
 using Microsoft.Xna.Framework.Content;
 using Microsoft.Xna.Framework.Graphics;
@@ -132,17 +133,8 @@ namespace Microsoft.Xna.Framework
 
         protected virtual void Update(GameTime gameTime)
         {
-            List<IUpdateable> list = new List<IUpdateable>();
-            foreach (IGameComponent component in components)
-            {
-                IUpdateable updateable = component as IUpdateable;
-                if (updateable != null)
-                {
-                    list.Add(updateable);
-                }
-            }
-            StableSort(list, delegate(IUpdateable a, IUpdateable b) { return a.UpdateOrder.CompareTo(b.UpdateOrder); });
-            foreach (IUpdateable updateable in list)
+            // OrderBy keeps components of equal order in the order they were added, as XNA does.
+            foreach (IUpdateable updateable in components.OfType<IUpdateable>().OrderBy(u => u.UpdateOrder).ToList())
             {
                 if (updateable.Enabled)
                 {
@@ -153,37 +145,12 @@ namespace Microsoft.Xna.Framework
 
         protected virtual void Draw(GameTime gameTime)
         {
-            List<IDrawable> list = new List<IDrawable>();
-            foreach (IGameComponent component in components)
-            {
-                IDrawable drawable = component as IDrawable;
-                if (drawable != null)
-                {
-                    list.Add(drawable);
-                }
-            }
-            StableSort(list, delegate(IDrawable a, IDrawable b) { return a.DrawOrder.CompareTo(b.DrawOrder); });
-            foreach (IDrawable drawable in list)
+            foreach (IDrawable drawable in components.OfType<IDrawable>().OrderBy(d => d.DrawOrder).ToList())
             {
                 if (drawable.Visible)
                 {
                     drawable.Draw(gameTime);
                 }
-            }
-        }
-
-        private static void StableSort<T>(List<T> list, Comparison<T> comparison)
-        {
-            for (int i = 1; i < list.Count; i++)
-            {
-                T item = list[i];
-                int j = i - 1;
-                while (j >= 0 && comparison(list[j], item) > 0)
-                {
-                    list[j + 1] = list[j];
-                    j--;
-                }
-                list[j + 1] = item;
             }
         }
 
@@ -272,13 +239,9 @@ namespace Microsoft.Xna.Framework
             {
                 return;
             }
-            foreach (IGameComponent component in new List<IGameComponent>(components))
+            foreach (IDisposable disposable in components.OfType<IDisposable>().ToList())
             {
-                IDisposable disposable = component as IDisposable;
-                if (disposable != null)
-                {
-                    disposable.Dispose();
-                }
+                disposable.Dispose();
             }
             Content.Unload();
             IDisposable manager = services.GetService(typeof(IGraphicsDeviceManager)) as IDisposable;

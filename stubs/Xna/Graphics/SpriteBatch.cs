@@ -103,11 +103,8 @@ namespace Microsoft.Xna.Framework.Graphics
 
         public void Draw(Texture2D texture, Rectangle destinationRectangle, Rectangle? sourceRectangle, Color color, float rotation, Vector2 origin, SpriteEffects effects, float layerDepth)
         {
+            // An empty source gives an endless scale here; DrawCore draws nothing for it.
             Rectangle source = sourceRectangle ?? new Rectangle(0, 0, texture.Width, texture.Height);
-            if (source.Width == 0 || source.Height == 0)
-            {
-                return;
-            }
             DrawCore(texture, destinationRectangle.X, destinationRectangle.Y, source, color, rotation, origin,
                 (float)destinationRectangle.Width / source.Width, (float)destinationRectangle.Height / source.Height, effects);
         }
