@@ -101,11 +101,11 @@ namespace PeldaTix.LevelEditor
             if (input.IsDown(keys.Left)) { Camera1.Position.X -= CameraStep; }
             if (input.IsDown(keys.Right)) { Camera1.Position.X += CameraStep; }
 
-            // The mouse in world space, and in the unscaled space the parallax brushes are drawn
-            // in. The editor camera never rotates, so each transform is a scale plus a move.
+            // The mouse in world space, as the engine converts it, and in the unscaled space the
+            // parallax brushes are drawn in.
             Vector2 mouse = new Vector2(input.CurrentMouseState.X, input.CurrentMouseState.Y);
-            Vector2 world = ScreenToView(Camera1.Transform, mouse);
-            Vector2 flat = ScreenToView(Camera1.TransformNoScale, mouse);
+            Vector2 world = Vector2.Transform(mouse, Matrix.Invert(Camera1.Transform));
+            Vector2 flat = Vector2.Transform(mouse, Matrix.Invert(Camera1.TransformNoScale));
 
             if (input.CurrentMouseState.LeftButton != ButtonState.Pressed)
             {
@@ -192,11 +192,6 @@ namespace PeldaTix.LevelEditor
                 return new Vector2(bru.x, bru.y) - view;
             }
             return new Vector2(bru.x, bru.y) + view;
-        }
-
-        static Vector2 ScreenToView(Matrix transform, Vector2 screen)
-        {
-            return new Vector2((screen.X - transform.M41) / transform.M11, (screen.Y - transform.M42) / transform.M22);
         }
 
         static bool Inside(Vector2 point, Vector2 center, float width, float height, float rotation)
