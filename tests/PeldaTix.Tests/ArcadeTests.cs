@@ -36,17 +36,11 @@ namespace PeldaTix.Tests
                 game.Press(key);
         }
 
-        /// <summary>Starts from the setup and presses Space once the level has loaded.</summary>
+        /// <summary>Starts from the setup and begins the level once it has loaded.</summary>
         static CapsizedGame StartMatch(GameHarness game, params Keys[] keys)
         {
             PressStart(game, keys);
-            game.TickUntil(() =>
-            {
-                if (game.Top<Engine>() != null)
-                    game.Press(Keys.Space);
-                return game.Top<Engine>() != null && game.Top<Engine>().gameStarted;
-            }, what: "match begun");
-            return (CapsizedGame)game.Top<Engine>().Gamecode;
+            return (CapsizedGame)game.Begin().Gamecode;
         }
 
         static LevelInfo Info(GameHarness game, string level)

@@ -48,7 +48,7 @@ namespace PeldaTix.Tests
                 game.Press(Keys.Enter);
                 game.TickUntil(() => game.Top<Engine>() != null, what: "level loaded");
                 Assert.Equal(Resources.Intro1.ToUpper(), game.Screens.levelobjective);
-                Play(game);
+                game.Begin();
                 Keyboard.SetState(new KeyboardState(Keys.D));
                 game.TickUntil(() => game.Top<LevelComplete>() != null, 2000, "level complete at the portal");
                 Keyboard.SetState(new KeyboardState());
@@ -80,15 +80,14 @@ namespace PeldaTix.Tests
             {
                 OpenMap(game);
                 game.Press(Keys.Enter);
-                Engine first = Play(game);
+                Engine first = game.Begin();
                 game.Press(Keys.Escape);
                 game.TickUntil(() => game.Top<PauseMenuScreen>() != null, what: "pause menu");
                 Assert.StartsWith("1: CRASHSITE\n\n" + Resources.CURRENTTIME, game.Top<PauseMenuScreen>().gameInfo);
                 Assert.EndsWith(Resources.SECRETSFOUND + ": 0/1\n" + Resources.DEATHS + ": 0\n" + Resources.Difficulty + ": " + Resources.MEDIUM, game.Top<PauseMenuScreen>().gameInfo);
                 game.Press(Keys.Down);
                 game.Press(Keys.Enter);
-                game.TickUntil(() => game.Top<Engine>() != null && game.Top<Engine>() != first, what: "restarted level");
-                Play(game);
+                game.Begin(first);
                 game.Press(Keys.Escape);
                 game.TickUntil(() => game.Top<PauseMenuScreen>() != null, what: "pause menu");
                 game.Press(Keys.Down);
@@ -169,17 +168,7 @@ namespace PeldaTix.Tests
             for (int i = number; i < 12; i++)
                 game.Press(Keys.Left);
             game.Press(Keys.Enter);
-            return (CapsizedGame)Play(game).Gamecode;
-        }
-
-        /// <summary>Waits for the loading screen, then starts the level with space.</summary>
-        static Engine Play(GameHarness game)
-        {
-            game.TickUntil(() => game.Top<Engine>() != null, what: "level loaded");
-            game.Tick(10);
-            game.Press(Keys.Space);
-            game.TickUntil(() => game.Top<LoadingScreen>() == null, what: "level started");
-            return game.Top<Engine>();
+            return (CapsizedGame)game.Begin().Gamecode;
         }
 
         static void OpenMap(GameHarness game)

@@ -21,7 +21,7 @@ namespace PeldaTix.Tests
                 game.TickUntil(() => game.Top<SinglePlayer>() != null, what: "campaign map");
                 game.Press(Keys.Enter);
                 game.Press(Keys.Enter);
-                Engine level = StartedEngine(game);
+                Engine level = game.Begin();
                 Assert.Equal("CrashSite", level.Level);
 
                 game.Press(Keys.Escape);
@@ -29,7 +29,7 @@ namespace PeldaTix.Tests
                 game.Press(Keys.Down);
                 game.Press(Keys.Down);
                 game.Press(Keys.Enter);
-                Engine editor = StartedEngine(game);
+                Engine editor = game.Begin(level);
                 Assert.IsType<Editor>(editor.Gamecode);
 
                 // The left wall, grabbed above the entity markers and dragged 140 pixels right.
@@ -52,22 +52,11 @@ namespace PeldaTix.Tests
                 game.Press(Keys.Down);
                 game.Press(Keys.Down);
                 game.Press(Keys.Enter);
-                Engine played = StartedEngine(game);
+                Engine played = game.Begin(editor);
                 Assert.Equal(GameType.MAIN, played.gametype);
                 Assert.Equal(movedX + wall.width / 2, played.Brushes[index].Body.Position.X, 2);
                 Assert.Empty(game.Logs());
             }
-        }
-
-        /// <summary>Waits for the loading screen to bring up a new engine, then starts it with space.</summary>
-        static Engine StartedEngine(GameHarness game)
-        {
-            Engine old = game.Top<Engine>();
-            game.TickUntil(() => game.Top<Engine>() != null && game.Top<Engine>() != old && game.Top<LoadingScreen>() != null,
-                what: "level loaded");
-            game.Press(Keys.Space);
-            game.TickUntil(() => game.Top<LoadingScreen>() == null, what: "level started");
-            return game.Top<Engine>();
         }
 
         /// <summary>Presses the left button at one point, moves to the other in steps, lets go.</summary>

@@ -79,6 +79,17 @@ namespace PeldaTix.Tests
             Assert.True(condition(), what + " not reached in " + frames + " frames");
         }
 
+        /// <summary>Waits for the loading screen to bring up a level (another than the one given),
+        /// then starts it with space.</summary>
+        public Engine Begin(Engine before = null)
+        {
+            TickUntil(() => Top<Engine>() != null && Top<Engine>() != before && Top<LoadingScreen>() != null, what: "level loaded");
+            Tick(10);
+            Press(Keys.Space);
+            TickUntil(() => Top<LoadingScreen>() == null, what: "level started");
+            return Top<Engine>();
+        }
+
         /// <summary>Holds the keys for one frame, then lets go for one.</summary>
         public void Press(params Keys[] keys)
         {

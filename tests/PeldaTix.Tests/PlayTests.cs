@@ -270,13 +270,10 @@ namespace PeldaTix.Tests
             return Begin(game);
         }
 
-        /// <summary>Waits for the loading screen, starts the level with a key and waits for player 1 to land.</summary>
+        /// <summary>Begins the loaded level and waits for player 1 to land.</summary>
         static CapsizedGame Begin(GameHarness game)
         {
-            game.TickUntil(() => game.Top<Engine>() != null && game.Top<Engine>().Gamecode != null, what: "level loaded");
-            game.Tick(5);
-            game.Press(Keys.Enter);
-            CapsizedGame level = (CapsizedGame)game.Top<Engine>().Gamecode;
+            CapsizedGame level = (CapsizedGame)game.Begin().Gamecode;
             game.TickUntil(() => !level.Player1Ent.PlayerStarting && level.Player1Ent.onground, what: "player on the ground");
             return level;
         }
