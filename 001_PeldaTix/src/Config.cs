@@ -88,7 +88,7 @@ namespace PeldaTix
                     survivalscore = inf.SurvivalScore;
                 }
 
-                if (inf.LevelNumber == 4)
+                if (inf.LevelNumber == 5)
                 {
                     trialchasm = inf.TimeTrialTime;
                 }

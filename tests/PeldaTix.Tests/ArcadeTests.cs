@@ -89,7 +89,12 @@ namespace PeldaTix.Tests
                 Keyboard.SetState(new KeyboardState(Keys.D));
                 game.TickUntil(() => game.Top<LevelComplete>() != null, 1500, "every crate");
                 Assert.Equal(3, code.supplycratesGot);
-                Assert.True(Info(game, "Chasm").TimeTrialTime > 0, "time not recorded");
+                int time = (int)Info(game, "Chasm").TimeTrialTime;
+                Assert.True(time > 0, "time not recorded");
+                // The complete screen saves once it has faded in, and the save pushes the stats.
+                game.TickUntil(() => game.Top<LevelComplete>().TransitionAlpha > 250, what: "complete screen");
+                game.Tick(2);
+                Assert.Equal(time, SteamClient.Client.GetStat("TrialChasm"));
             }
         }
 

@@ -40,7 +40,7 @@ namespace PeldaTix.Tests
             using (GameHarness game = new GameHarness())
             {
                 game.TickUntil(() => game.Top<PlayVideo>() != null, what: "intro video");
-                SkipVideo(game);
+                game.SkipVideo();
                 OpenMap(game);
                 game.Press(Keys.Enter);
                 game.TickUntil(() => game.Top<DiffScreen>() != null, what: "difficulty question");
@@ -115,7 +115,7 @@ namespace PeldaTix.Tests
                 game.Tick(2);
                 game.Press(Keys.Enter);
                 game.TickUntil(() => game.Top<PlayVideo>() != null, what: "credits");
-                SkipVideo(game);
+                game.SkipVideo();
                 game.TickUntil(() => game.Top<SinglePlayer>() != null, what: "map after the credits");
                 Assert.Empty(game.Logs());
             }
@@ -177,13 +177,6 @@ namespace PeldaTix.Tests
             game.Press(Keys.Enter);
             game.TickUntil(() => game.Top<SinglePlayer>() != null, what: "map");
             game.Tick(30);
-        }
-
-        static void SkipVideo(GameHarness game)
-        {
-            game.Press(Keys.Escape);
-            game.TickUntil(() => game.Top<MessageBoxScreen>() != null, what: "skip question");
-            game.Press(Keys.Enter);
         }
 
         /// <summary>The level the map's choice started, or the message it gave instead.</summary>

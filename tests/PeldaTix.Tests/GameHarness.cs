@@ -90,6 +90,14 @@ namespace PeldaTix.Tests
             return Top<Engine>();
         }
 
+        /// <summary>Skips the playing video as a player does: Esc, then Enter on the question.</summary>
+        public void SkipVideo()
+        {
+            Press(Keys.Escape);
+            TickUntil(() => Top<MessageBoxScreen>() != null, what: "skip question");
+            Press(Keys.Enter);
+        }
+
         /// <summary>Holds the keys for one frame, then lets go for one.</summary>
         public void Press(params Keys[] keys)
         {

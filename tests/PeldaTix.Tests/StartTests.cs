@@ -1,4 +1,6 @@
 using System.IO;
+using System.Reflection;
+using Microsoft.Xna.Framework;
 using Microsoft.Xna.Framework.Input;
 using PeldaTix.NewMenu;
 using Xunit;
@@ -14,9 +16,7 @@ namespace PeldaTix.Tests
             {
                 Assert.NotNull(game.Top<LogoScreen>());
                 game.TickUntil(() => game.Top<PlayVideo>() != null, what: "intro video");
-                game.Press(Keys.Escape);
-                game.TickUntil(() => game.Top<MessageBoxScreen>() != null, what: "skip question");
-                game.Press(Keys.Enter);
+                game.SkipVideo();
                 game.TickUntil(() => game.Top<MainMenuScreen>() != null, what: "main menu");
                 Assert.Empty(game.Logs());
             }
@@ -25,18 +25,20 @@ namespace PeldaTix.Tests
         [Fact]
         public void ExitAskedFromTheMainMenuSavesTheConfigAndQuits()
         {
-            using (GameHarness game = new GameHarness((ref GameConfig c) => { c.DeveloperMode = true; c.TotalDeaths = 7; }))
+            using (GameHarness game = new GameHarness())
             {
+                game.TickUntil(() => game.Top<PlayVideo>() != null, what: "intro video");
+                game.SkipVideo();
                 game.TickUntil(() => game.Top<MainMenuScreen>() != null, what: "main menu");
                 game.Press(Keys.Escape);
                 game.TickUntil(() => game.Top<ExitScreen>() != null, what: "exit question");
+                game.Screens.LoadSaveConfig.GameCfg.TotalDeaths = 7;
+                Assert.False(File.Exists(Path.Combine("Content", "Config.xfg")), "config saved before Exit");
                 game.Press(Keys.Left);
                 game.Press(Keys.Enter);
-                game.Tick(5);
-                GameConfig saved = GameHarness.ReadConfig("Config.xfg");
-                Assert.Equal(7, saved.TotalDeaths);
-                Assert.True(saved.DeveloperMode);
-                Assert.Equal(game.Screens.LoadSaveConfig.GameCfg.LevelInfos.Length, saved.LevelInfos.Length);
+                Assert.Equal(7, GameHarness.ReadConfig("Config.xfg").TotalDeaths);
+                Assert.True((bool)typeof(Game).GetField("exitRequested", BindingFlags.NonPublic | BindingFlags.Instance)
+                    .GetValue(game.Game), "the game was not told to exit");
             }
         }
     }
