@@ -82,26 +82,6 @@ namespace FarseerGames.FarseerPhysics
             controllers.Add(controller);
         }
 
-        public void Remove(Body body)
-        {
-            BodyList.Remove(body);
-        }
-
-        public void Remove(Geom geom)
-        {
-            GeomList.Remove(geom);
-        }
-
-        public void Remove(Joint joint)
-        {
-            joints.Remove(joint);
-        }
-
-        public void Remove(Controller controller)
-        {
-            controllers.Remove(controller);
-        }
-
         public void Clear()
         {
             BodyList.Clear();

@@ -52,11 +52,11 @@ namespace Microsoft.Xna.Framework.Audio
 
     public class AudioListener
     {
-        public Vector3 Position { get; set; }
+        public Vector3 Position;
     }
 
     public class AudioEmitter
     {
-        public Vector3 Position { get; set; }
+        public Vector3 Position;
     }
 }

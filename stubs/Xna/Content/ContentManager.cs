@@ -11,7 +11,7 @@ using Microsoft.Xna.Framework.Media;
 
 namespace Microsoft.Xna.Framework.Content
 {
-    public class ContentManager : IDisposable
+    public class ContentManager
     {
         private const int PlaceholderSize = 32;
         private const int DefaultFontSize = 16;
@@ -106,11 +106,6 @@ namespace Microsoft.Xna.Framework.Content
                 disposables.Clear();
                 loaded.Clear();
             }
-        }
-
-        public void Dispose()
-        {
-            Unload();
         }
     }
 }

@@ -53,7 +53,6 @@ namespace Microsoft.Xna.Framework
 
         public bool IsMouseVisible
         {
-            get { return isMouseVisible; }
             set
             {
                 isMouseVisible = value;
@@ -95,7 +94,7 @@ namespace Microsoft.Xna.Framework
             {
                 StartUp(false);
             }
-            Step(TargetElapsedTime, TargetElapsedTime, false, true);
+            Step(TargetElapsedTime, TargetElapsedTime, true);
         }
 
         /// <summary>Ends Run() after the current frame; never ends the process.</summary>
@@ -133,8 +132,7 @@ namespace Microsoft.Xna.Framework
 
         protected virtual void Update(GameTime gameTime)
         {
-            // OrderBy keeps components of equal order in the order they were added, as XNA does.
-            foreach (IUpdateable updateable in components.OfType<IUpdateable>().OrderBy(u => u.UpdateOrder).ToList())
+            foreach (IUpdateable updateable in components.OfType<IUpdateable>().ToList())
             {
                 if (updateable.Enabled)
                 {
@@ -145,6 +143,7 @@ namespace Microsoft.Xna.Framework
 
         protected virtual void Draw(GameTime gameTime)
         {
+            // OrderBy keeps components of equal order in the order they were added, as XNA does.
             foreach (IDrawable drawable in components.OfType<IDrawable>().OrderBy(d => d.DrawOrder).ToList())
             {
                 if (drawable.Visible)
@@ -183,7 +182,7 @@ namespace Microsoft.Xna.Framework
             lastClock += real;
             if (!IsFixedTimeStep)
             {
-                Step(real, real, false, true);
+                Step(real, real, true);
                 return;
             }
             pending += real;
@@ -192,24 +191,23 @@ namespace Microsoft.Xna.Framework
             {
                 pending -= TargetElapsedTime;
                 updates++;
-                Step(TargetElapsedTime, updates == 1 ? real : TimeSpan.Zero, updates > 1, false);
+                Step(TargetElapsedTime, updates == 1 ? real : TimeSpan.Zero, false);
             }
-            bool slow = pending >= TargetElapsedTime;
-            if (slow)
+            if (pending >= TargetElapsedTime)
             {
                 pending = TimeSpan.Zero;
             }
             if (!exitRequested)
             {
-                DrawFrame(new GameTime(totalRealTime, real, totalGameTime, TargetElapsedTime, slow));
+                DrawFrame(new GameTime(totalRealTime, real, totalGameTime, TargetElapsedTime));
             }
         }
 
-        private void Step(TimeSpan elapsedGame, TimeSpan elapsedReal, bool slow, bool draw)
+        private void Step(TimeSpan elapsedGame, TimeSpan elapsedReal, bool draw)
         {
             totalRealTime += elapsedReal;
             totalGameTime += elapsedGame;
-            GameTime gameTime = new GameTime(totalRealTime, elapsedReal, totalGameTime, elapsedGame, slow);
+            GameTime gameTime = new GameTime(totalRealTime, elapsedReal, totalGameTime, elapsedGame);
             Microsoft.Xna.Framework.Media.MediaPlayer.Update();
             Update(gameTime);
             if (draw && !exitRequested)

@@ -13,7 +13,6 @@ namespace Microsoft.Xna.Framework
     public interface IUpdateable
     {
         bool Enabled { get; }
-        int UpdateOrder { get; }
         void Update(GameTime gameTime);
     }
 
@@ -40,8 +39,6 @@ namespace Microsoft.Xna.Framework
             get { return enabled; }
             set { enabled = value; }
         }
-
-        public int UpdateOrder { get; set; }
 
         public virtual void Initialize()
         {

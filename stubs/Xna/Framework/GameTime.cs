@@ -10,23 +10,16 @@ namespace Microsoft.Xna.Framework
         }
 
         public GameTime(TimeSpan totalRealTime, TimeSpan elapsedRealTime, TimeSpan totalGameTime, TimeSpan elapsedGameTime)
-            : this(totalRealTime, elapsedRealTime, totalGameTime, elapsedGameTime, false)
-        {
-        }
-
-        public GameTime(TimeSpan totalRealTime, TimeSpan elapsedRealTime, TimeSpan totalGameTime, TimeSpan elapsedGameTime, bool isRunningSlowly)
         {
             TotalRealTime = totalRealTime;
             ElapsedRealTime = elapsedRealTime;
             TotalGameTime = totalGameTime;
             ElapsedGameTime = elapsedGameTime;
-            IsRunningSlowly = isRunningSlowly;
         }
 
         public TimeSpan TotalRealTime { get; private set; }
         public TimeSpan ElapsedRealTime { get; private set; }
         public TimeSpan TotalGameTime { get; private set; }
         public TimeSpan ElapsedGameTime { get; private set; }
-        public bool IsRunningSlowly { get; private set; }
     }
 }

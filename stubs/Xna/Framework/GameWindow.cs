@@ -23,7 +23,6 @@ namespace Microsoft.Xna.Framework
 
         public string Title
         {
-            get { return title; }
             set
             {
                 title = value ?? string.Empty;

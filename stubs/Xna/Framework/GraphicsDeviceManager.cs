@@ -56,7 +56,6 @@ namespace Microsoft.Xna.Framework
             GraphicsDeviceInformation info = new GraphicsDeviceInformation();
             info.PresentationParameters.BackBufferWidth = PreferredBackBufferWidth;
             info.PresentationParameters.BackBufferHeight = PreferredBackBufferHeight;
-            info.PresentationParameters.IsFullScreen = IsFullScreen;
             if (PreparingDeviceSettings != null)
             {
                 PreparingDeviceSettings(this, new PreparingDeviceSettingsEventArgs(info));
@@ -73,7 +72,7 @@ namespace Microsoft.Xna.Framework
             {
                 return;
             }
-            device.Reset(PreferredBackBufferWidth, PreferredBackBufferHeight, IsFullScreen);
+            device.Reset(PreferredBackBufferWidth, PreferredBackBufferHeight);
             game.Window.SetClientSize(PreferredBackBufferWidth, PreferredBackBufferHeight);
             game.Window.SetFullScreen(IsFullScreen);
         }

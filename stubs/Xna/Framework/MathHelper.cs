@@ -8,7 +8,6 @@ namespace Microsoft.Xna.Framework
         public const float Pi = (float)Math.PI;
         public const float TwoPi = (float)(Math.PI * 2.0);
         public const float PiOver2 = (float)(Math.PI / 2.0);
-        public const float PiOver4 = (float)(Math.PI / 4.0);
 
         public static float Lerp(float value1, float value2, float amount)
         {
@@ -18,11 +17,6 @@ namespace Microsoft.Xna.Framework
         public static float Clamp(float value, float min, float max)
         {
             return value > max ? max : (value < min ? min : value);
-        }
-
-        public static float ToRadians(float degrees)
-        {
-            return degrees * (Pi / 180f);
         }
 
         public static float ToDegrees(float radians)

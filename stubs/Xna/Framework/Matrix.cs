@@ -4,7 +4,7 @@ using System;
 namespace Microsoft.Xna.Framework
 {
     [Serializable]
-    public struct Matrix : IEquatable<Matrix>
+    public struct Matrix
     {
         public float M11, M12, M13, M14;
         public float M21, M22, M23, M24;
@@ -72,16 +72,6 @@ namespace Microsoft.Xna.Framework
             return m;
         }
 
-        public static Matrix Multiply(Matrix a, Matrix b)
-        {
-            return a * b;
-        }
-
-        public static void Multiply(ref Matrix a, ref Matrix b, out Matrix result)
-        {
-            result = a * b;
-        }
-
         public static Matrix operator *(Matrix a, Matrix b)
         {
             float[] x = a.ToArray(), y = b.ToArray(), r = new float[16];
@@ -142,11 +132,6 @@ namespace Microsoft.Xna.Framework
             return FromArray(inv);
         }
 
-        public static void Invert(ref Matrix matrix, out Matrix result)
-        {
-            result = Invert(matrix);
-        }
-
         private float[] ToArray()
         {
             return new float[] { M11, M12, M13, M14, M21, M22, M23, M24, M31, M32, M33, M34, M41, M42, M43, M44 };
@@ -156,23 +141,5 @@ namespace Microsoft.Xna.Framework
         {
             return new Matrix(v[0], v[1], v[2], v[3], v[4], v[5], v[6], v[7], v[8], v[9], v[10], v[11], v[12], v[13], v[14], v[15]);
         }
-
-        public static bool operator ==(Matrix a, Matrix b)
-        {
-            float[] x = a.ToArray(), y = b.ToArray();
-            for (int i = 0; i < 16; i++)
-            {
-                if (x[i] != y[i])
-                {
-                    return false;
-                }
-            }
-            return true;
-        }
-
-        public static bool operator !=(Matrix a, Matrix b) { return !(a == b); }
-        public bool Equals(Matrix other) { return this == other; }
-        public override bool Equals(object obj) { return obj is Matrix && this == (Matrix)obj; }
-        public override int GetHashCode() { return M11.GetHashCode() ^ M22.GetHashCode() ^ M41.GetHashCode() ^ M42.GetHashCode(); }
     }
 }

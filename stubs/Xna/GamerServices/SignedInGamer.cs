@@ -8,6 +8,6 @@ namespace Microsoft.Xna.Framework.GamerServices
         {
         }
 
-        public PlayerIndex PlayerIndex { get; private set; }
+        public PlayerIndex PlayerIndex { get; }
     }
 }

@@ -1,6 +1,5 @@
 // Stand-in for XNA 3.1 (Microsoft.Xna.Framework.Graphics): Color, packed as A<<24 | R<<16 | G<<8 | B.
 using System;
-using System.Globalization;
 using Microsoft.Xna.Framework;
 
 namespace Microsoft.Xna.Framework.Graphics
@@ -25,23 +24,8 @@ namespace Microsoft.Xna.Framework.Graphics
         {
         }
 
-        public Color(float r, float g, float b)
-            : this(r, g, b, 1f)
-        {
-        }
-
-        public Color(Vector3 rgb)
-            : this(rgb.X, rgb.Y, rgb.Z, 1f)
-        {
-        }
-
         public Color(Vector4 rgba)
             : this(rgba.X, rgba.Y, rgba.Z, rgba.W)
-        {
-        }
-
-        public Color(Vector3 rgb, float a)
-            : this(rgb.X, rgb.Y, rgb.Z, a)
         {
         }
 
@@ -88,7 +72,6 @@ namespace Microsoft.Xna.Framework.Graphics
         public uint PackedValue
         {
             get { return packedValue; }
-            set { packedValue = value; }
         }
 
         public Vector3 ToVector3()
@@ -101,11 +84,6 @@ namespace Microsoft.Xna.Framework.Graphics
         public bool Equals(Color other) { return packedValue == other.packedValue; }
         public override bool Equals(object obj) { return obj is Color && this == (Color)obj; }
         public override int GetHashCode() { return packedValue.GetHashCode(); }
-
-        public override string ToString()
-        {
-            return string.Format(CultureInfo.CurrentCulture, "{{R:{0} G:{1} B:{2} A:{3}}}", R, G, B, A);
-        }
 
         private static Color Argb(uint value)
         {

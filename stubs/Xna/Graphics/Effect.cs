@@ -1,12 +1,11 @@
 // Stand-in for XNA 3.1 (Microsoft.Xna.Framework.Graphics): Effect. Shaders do nothing here: the
 // effect has one technique with one pass, Begin/End are no-ops, parameters only keep their values.
-using System;
 using System.Collections.Generic;
 using System.Collections.ObjectModel;
 
 namespace Microsoft.Xna.Framework.Graphics
 {
-    public class Effect : IDisposable
+    public class Effect
     {
         internal Effect()
         {
@@ -22,10 +21,6 @@ namespace Microsoft.Xna.Framework.Graphics
         }
 
         public void End()
-        {
-        }
-
-        public void Dispose()
         {
         }
     }

@@ -1,6 +1,6 @@
 // Stand-in for XNA 3.1 (Microsoft.Xna.Framework.Graphics): GraphicsDevice. The back buffer is a
 // System.Drawing bitmap; SetRenderTarget switches drawing to a render target's bitmap; Present()
-// shows the back buffer in the game window. Render states are kept for the callers to read.
+// shows the back buffer in the game window. Render states are kept as they are set; SpriteBatch reads two.
 using System;
 using System.Drawing;
 using System.Drawing.Imaging;
@@ -16,10 +16,9 @@ namespace Microsoft.Xna.Framework.Graphics
     {
         public int BackBufferWidth { get; set; }
         public int BackBufferHeight { get; set; }
-        public bool IsFullScreen { get; set; }
-        public MultiSampleType MultiSampleType { get; set; }
-        public int MultiSampleQuality { get; set; }
-        public RenderTargetUsage RenderTargetUsage { get; set; }
+        public MultiSampleType MultiSampleType { get; }
+        public int MultiSampleQuality { get; }
+        public RenderTargetUsage RenderTargetUsage;
     }
 
     public struct Viewport
@@ -36,27 +35,19 @@ namespace Microsoft.Xna.Framework.Graphics
         {
             ColorWriteChannels = ColorWriteChannels.All;
             SourceBlend = Blend.SourceAlpha;
-            DestinationBlend = Blend.InverseSourceAlpha;
-            BlendFunction = BlendFunction.Add;
         }
 
         public ColorWriteChannels ColorWriteChannels { get; set; }
         public Blend SourceBlend { get; set; }
-        public Blend DestinationBlend { get; set; }
-        public BlendFunction BlendFunction { get; set; }
-        public bool SeparateAlphaBlendEnabled { get; set; }
+        public Blend DestinationBlend;
+        public BlendFunction BlendFunction;
+        public bool SeparateAlphaBlendEnabled;
     }
 
     public class SamplerState
     {
-        public SamplerState()
-        {
-            AddressU = TextureAddressMode.Clamp;
-            AddressV = TextureAddressMode.Clamp;
-        }
-
-        public TextureAddressMode AddressU { get; set; }
-        public TextureAddressMode AddressV { get; set; }
+        public TextureAddressMode AddressU;
+        public TextureAddressMode AddressV;
     }
 
     public class SamplerStateCollection
@@ -106,11 +97,6 @@ namespace Microsoft.Xna.Framework.Graphics
         internal Bitmap Target
         {
             get { return renderTarget != null ? renderTarget.Bitmap : backBuffer; }
-        }
-
-        internal Bitmap BackBuffer
-        {
-            get { return backBuffer; }
         }
 
         internal static Bitmap NewBitmap(int width, int height)
@@ -165,11 +151,10 @@ namespace Microsoft.Xna.Framework.Graphics
         }
 
         /// <summary>Gives the back buffer a new size (GraphicsDeviceManager.ApplyChanges).</summary>
-        internal void Reset(int width, int height, bool isFullScreen)
+        internal void Reset(int width, int height)
         {
             PresentationParameters.BackBufferWidth = width;
             PresentationParameters.BackBufferHeight = height;
-            PresentationParameters.IsFullScreen = isFullScreen;
             if (backBuffer.Width != width || backBuffer.Height != height)
             {
                 backBuffer = NewBitmap(width, height);

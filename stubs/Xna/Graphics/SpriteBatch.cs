@@ -6,11 +6,10 @@ using System;
 using System.Drawing;
 using System.Drawing.Drawing2D;
 using System.Drawing.Imaging;
-using System.Text;
 
 namespace Microsoft.Xna.Framework.Graphics
 {
-    public class SpriteBatch : IDisposable
+    public class SpriteBatch
     {
         private readonly System.Drawing.Drawing2D.Matrix batchTransform = new System.Drawing.Drawing2D.Matrix();
         private readonly System.Drawing.Drawing2D.Matrix spriteTransform = new System.Drawing.Drawing2D.Matrix();
@@ -76,29 +75,14 @@ namespace Microsoft.Xna.Framework.Graphics
             DrawCore(texture, position.X, position.Y, null, color, 0f, Vector2.Zero, 1f, 1f, SpriteEffects.None);
         }
 
-        public void Draw(Texture2D texture, Vector2 position, Rectangle? sourceRectangle, Color color)
-        {
-            DrawCore(texture, position.X, position.Y, sourceRectangle, color, 0f, Vector2.Zero, 1f, 1f, SpriteEffects.None);
-        }
-
         public void Draw(Texture2D texture, Vector2 position, Rectangle? sourceRectangle, Color color, float rotation, Vector2 origin, float scale, SpriteEffects effects, float layerDepth)
         {
             DrawCore(texture, position.X, position.Y, sourceRectangle, color, rotation, origin, scale, scale, effects);
         }
 
-        public void Draw(Texture2D texture, Vector2 position, Rectangle? sourceRectangle, Color color, float rotation, Vector2 origin, Vector2 scale, SpriteEffects effects, float layerDepth)
-        {
-            DrawCore(texture, position.X, position.Y, sourceRectangle, color, rotation, origin, scale.X, scale.Y, effects);
-        }
-
         public void Draw(Texture2D texture, Rectangle destinationRectangle, Color color)
         {
             Draw(texture, destinationRectangle, null, color, 0f, Vector2.Zero, SpriteEffects.None, 0f);
-        }
-
-        public void Draw(Texture2D texture, Rectangle destinationRectangle, Rectangle? sourceRectangle, Color color)
-        {
-            Draw(texture, destinationRectangle, sourceRectangle, color, 0f, Vector2.Zero, SpriteEffects.None, 0f);
         }
 
         public void Draw(Texture2D texture, Rectangle destinationRectangle, Rectangle? sourceRectangle, Color color, float rotation, Vector2 origin, SpriteEffects effects, float layerDepth)
@@ -117,16 +101,6 @@ namespace Microsoft.Xna.Framework.Graphics
         public void DrawString(SpriteFont spriteFont, string text, Vector2 position, Color color, float rotation, Vector2 origin, float scale, SpriteEffects effects, float layerDepth)
         {
             DrawTextCore(spriteFont, text, position, color, rotation, origin, scale, scale);
-        }
-
-        public void DrawString(SpriteFont spriteFont, string text, Vector2 position, Color color, float rotation, Vector2 origin, Vector2 scale, SpriteEffects effects, float layerDepth)
-        {
-            DrawTextCore(spriteFont, text, position, color, rotation, origin, scale.X, scale.Y);
-        }
-
-        public void DrawString(SpriteFont spriteFont, StringBuilder text, Vector2 position, Color color)
-        {
-            DrawTextCore(spriteFont, text.ToString(), position, color, 0f, Vector2.Zero, 1f, 1f);
         }
 
         /// <summary>False for draws this stand-in leaves out: invisible ones and the blends it cannot do.</summary>
@@ -262,11 +236,6 @@ namespace Microsoft.Xna.Framework.Graphics
             graphics.Transform = spriteTransform;
             brush.Color = System.Drawing.Color.FromArgb((int)color.PackedValue);
             spriteFont.Draw(graphics, text, brush);
-        }
-
-        public void Dispose()
-        {
-            brush.Dispose();
         }
     }
 }

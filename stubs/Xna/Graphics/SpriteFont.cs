@@ -2,7 +2,6 @@
 // given pixel size, struck through for the game's "Strike" fonts (no font files are shipped).
 using System;
 using System.Drawing;
-using System.Text;
 
 namespace Microsoft.Xna.Framework.Graphics
 {
@@ -38,11 +37,6 @@ namespace Microsoft.Xna.Framework.Graphics
                 }
             }
             return new Vector2(width, lines.Length * LineSpacing);
-        }
-
-        public Vector2 MeasureString(StringBuilder text)
-        {
-            return MeasureString(text.ToString());
         }
 
         internal void Draw(System.Drawing.Graphics graphics, string text, Brush brush)

@@ -122,7 +122,7 @@ namespace Microsoft.Xna.Framework.Graphics
     }
 
     /// <summary>A bitmap drawn into while it is the device's target; GetTexture shares it.</summary>
-    public class RenderTarget2D : IDisposable
+    public class RenderTarget2D
     {
         private readonly Texture2D texture;
 
@@ -138,16 +138,11 @@ namespace Microsoft.Xna.Framework.Graphics
 
         internal Bitmap Bitmap { get { return texture.Bitmap; } }
 
-        public int Width { get { return texture.Width; } }
         public int Height { get { return texture.Height; } }
 
         public Texture2D GetTexture()
         {
             return texture;
-        }
-
-        public void Dispose()
-        {
         }
     }
 }

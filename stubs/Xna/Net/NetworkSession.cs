@@ -53,6 +53,6 @@ namespace Microsoft.Xna.Framework.Net
         {
         }
 
-        public SignedInGamer SignedInGamer { get; private set; }
+        public SignedInGamer SignedInGamer { get; }
     }
 }
