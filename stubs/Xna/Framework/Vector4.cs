@@ -43,6 +43,5 @@ namespace Microsoft.Xna.Framework
         public bool Equals(Vector4 other) { return this == other; }
         public override bool Equals(object obj) { return obj is Vector4 && this == (Vector4)obj; }
         public override int GetHashCode() { return X.GetHashCode() ^ (Y.GetHashCode() * 397) ^ (Z.GetHashCode() * 7919) ^ (W.GetHashCode() * 104729); }
-
     }
 }
