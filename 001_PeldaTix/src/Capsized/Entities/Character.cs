@@ -1227,11 +1227,14 @@ namespace PeldaTix.Capsized.Entities
                 ShootAnimTime = engine.TotalSeconds + .2;
             }
             // Hooks run on their own cooldown, so firing the hook does not delay the main weapon,
-            // and the reverse holds too. The air burst has no branch of its own here and sets
-            // NextFire.
+            // and the reverse holds too. The air burst likewise runs on NextAirBurst.
             if (FireTypeFired.isHook)
             {
                 NextHook = engine.TotalSeconds + FireTypeFired.NextFire;
+            }
+            else if (AirBurstWeapon != null && FireTypeFired.Equals(AirBurstWeapon.Primary))
+            {
+                NextAirBurst = engine.TotalSeconds + FireTypeFired.NextFire;
             }
             else
             {
