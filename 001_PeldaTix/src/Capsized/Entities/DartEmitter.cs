@@ -48,8 +48,8 @@ namespace PeldaTix.Capsized.Entities
 
         public override void Think()
         {
-            // Each pass overwrites active, so after the loop it reflects only the last player in
-            // game.Players.
+            // The loop stops at the first player in range, so active is true if any player in
+            // game.Players is in range.
             foreach (Player player in game.Players)
             {
                 enemydistance = Body.Position - player.Body.Position;
@@ -60,6 +60,7 @@ namespace PeldaTix.Capsized.Entities
                 if (Math.Abs(localEnemyDistance.X) < 200 && localEnemyDistance.Y > 0)
                 {
                     active = true;
+                    break;
                 }
                 else
                 {
