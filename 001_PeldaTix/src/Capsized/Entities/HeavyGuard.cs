@@ -376,8 +376,8 @@ namespace PeldaTix.Capsized.Entities
                             impulse.Y = -1f * Math.Abs(impulse.Y);
                             enemy.Body.ApplyForce(impulse);
 
-                            // Melee damage always goes to player 1, whichever enemy is struck.
-                            game.Player1Ent.Pain(Body.Position, 8f);
+                            // Melee damage goes to the enemy that is struck.
+                            enemy.Pain(Body.Position, 8f);
 
                             var rng = new Random();
                             double randomValue = rng.NextDouble();
