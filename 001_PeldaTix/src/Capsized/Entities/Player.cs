@@ -336,7 +336,7 @@ namespace PeldaTix.Capsized.Entities
             //remove nanobots
             if (Nanobots.Count > 0)
             {
-                for (int i = 0; i < Nanobots.Count; i++)
+                for (int i = Nanobots.Count - 1; i >= 0; i--)
                 {
                     if (!Nanobots[i].dead)
                     {
@@ -347,7 +347,7 @@ namespace PeldaTix.Capsized.Entities
             }
 
             //remove special bodies
-            for (int i = 0; i < NoCollisionBrushes.Count; i++)
+            for (int i = NoCollisionBrushes.Count - 1; i >= 0; i--)
             {
                 NoCollisionBrushes[i].TempNoCollide = null;
                 NoCollisionBrushes.Remove(NoCollisionBrushes[i]);
