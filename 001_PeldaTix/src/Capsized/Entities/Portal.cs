@@ -22,6 +22,7 @@ namespace PeldaTix.Capsized.Entities
             this.engine = engine;
             game = (CapsizedGame)engine.Gamecode;
             StartPosition = Position;
+            this.type = type;
             // Only one portal is tracked; a later one replaces this reference.
             game.PortalEnt = this;
             Classname = "Portal";
