@@ -172,10 +172,9 @@ namespace PeldaTix.Capsized.Entities
                 return;
             }
 
-            if (firetype.diewithsecondary)
+            if (firetype.diewithsecondary && game.FreeProjectiles.Count > 0)
             {
-                // Takes the front free projectile without checking Count, unlike the cluster loop
-                // below. This relies on FreeProjectiles being non-empty at this point.
+                // Takes the front free projectile; no secondary is spawned when the pool is empty.
                 Projectile proj = game.FreeProjectiles[0];
                 proj.Initialize(WeaponType, WeaponType.Secondary, Attacker, Body.Position + new Vector2(Engine.RandomBetween(-10, 10), Engine.RandomBetween(-10, 10)));
                 // Marks the spawned shot so guided steering in Think skips it.
@@ -849,7 +848,7 @@ namespace PeldaTix.Capsized.Entities
                         }
                         else
                         {
-                            game.Projectiles[i].Body.ApplyForce((Body.Position - Vector2.Normalize(game.Projectiles[i].Body.Position) * 200000) * (1.0f - ((len) / 1000)));
+                            game.Projectiles[i].Body.ApplyForce(Vector2.Normalize(Body.Position - game.Projectiles[i].Body.Position) * 200000 * (1.0f - ((len) / 1000)));
                         }
                     }
                 }
