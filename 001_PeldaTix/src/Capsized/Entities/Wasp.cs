@@ -120,9 +120,8 @@ namespace PeldaTix.Capsized.Entities
                     {
                         // Knocks the player straight away from the wasp's centre.
                         geom2.Body.ApplyForce(Vector2.Normalize(geom2.Body.Position - geom1.Body.Position) * 1000000f);
-                        // Damage always goes to Player1Ent, even when the body touched belongs to
-                        // another player.
-                        game.Player1Ent.Pain(geom1.Body.Position, 2f);
+                        // Damage goes to the player whose body was touched.
+                        target.Pain(geom1.Body.Position, 2f);
                         engine.PlayCue("BITE", engine.listener, emitter);
                         // One-second cooldown, shared with the thrust in Think, so after a bite
                         // the wasp also drifts for a second.
