@@ -442,7 +442,7 @@ namespace PeldaTix.Capsized
             {
                 foreach (Player play in game.Players)
                 {
-                    if (play != player && player.dead == false)
+                    if (play != player && play.dead == false)
                     {
                         dis = Vector2.Distance(player.Body.Position, play.Body.Position);
                         // Opponents are scaled by 40, twice the crate scale, so nearby players
