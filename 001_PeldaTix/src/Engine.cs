@@ -183,6 +183,8 @@ namespace PeldaTix
 			
 			private EventWaitHandle TextureMemoryManageThreadExit;
 
+			private readonly object TextureManageLock = new object();
+
 			public Camera CurrentCamera;
 
 			public Matrix DrawTransform;
@@ -619,19 +621,22 @@ namespace PeldaTix
 						{
 							if(Bru.OffScreen == false)
 							{
-								// A brush more than TextureLoad (3000) from the camera is
+								// A brush more than TextureUnload (4000) from the camera is
 								// unloaded; it is reloaded only once it is closer than
-								// TextureUnload (4000), so brushes between 3000 and 4000 keep
+								// TextureLoad (3000), so brushes between 3000 and 4000 keep
 								// whatever state they last had instead of flickering.
-								if(Vector2.Distance(Bru.Body.Position,CurrentCamera.Position) > TextureLoad)
+								if(Vector2.Distance(Bru.Body.Position,CurrentCamera.Position) > TextureUnload)
 								{
-									LevelContent.Unload(Bru.Texture);
-									Bru.OffScreen = true;
+									lock (TextureManageLock)
+									{
+										Bru.OffScreen = true;
+										LevelContent.Unload(Bru.Texture);
+									}
 								}
 							}
 							else if(Bru.OffScreen == true)
 							{
-								if(Vector2.Distance(Bru.Body.Position,CurrentCamera.Position) < TextureUnload)
+								if(Vector2.Distance(Bru.Body.Position,CurrentCamera.Position) < TextureLoad)
 								{
 									// Reloads through the exclusive content manager, so the
 									// texture path must match the one the level loader used, built
@@ -1400,11 +1405,16 @@ namespace PeldaTix
             public void DrawScene(RenderTarget2D Screen,int Player)
             {
 
-                //Draw the LightMap
-                DrawLightmap();
+                // The sprite batches use the brush textures up to their End, so the texture thread
+                // unloads none until both passes are drawn.
+                lock (TextureManageLock)
+                {
+                    //Draw the LightMap
+                    DrawLightmap();
 
-                //Draw the level
-                DrawLevelPass();
+                    //Draw the level
+                    DrawLevelPass();
+                }
 
                 //Draw the additive pass
                 DrawAdditive(Player);
