@@ -78,7 +78,7 @@ namespace PeldaTix.NewMenu
         /// </summary>
         public override void Draw(GameTime gameTime)
         {
-            ScreenManager.SpriteBatch.Begin(SpriteBlendMode.AlphaBlend, SpriteSortMode.Deferred, SaveStateMode.None);
+            ScreenManager.SpriteBatch.Begin(SpriteBlendMode.AlphaBlend, SpriteSortMode.Immediate, SaveStateMode.None);
 
             // Wrap addressing makes an offset source rectangle that runs past the texture edge
             // tile the texture, so the scroll loops without end.
