@@ -84,6 +84,7 @@ namespace PeldaTix.NewMenu
                 // Create our menu entries.
                 LanguageMenuEntry = new MenuEntry(Properties.Resources.LANGUAGE, "ENGLISH");
                 LanguageMenuEntry.Selected += LanguageMenuEntryEntrySelected;
+                this.MenuEntries.Add(LanguageMenuEntry);
 
                 // Called here so the label and culture match the stored setting as soon as the
                 // screen opens.
