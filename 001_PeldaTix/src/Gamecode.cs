@@ -32,6 +32,10 @@ namespace PeldaTix
         public Camera Camera1;
         public Camera Camera2;
         public int currentKills;
+        /// <summary>
+        /// The kills of this level already added to the config's total by the options popup.
+        /// </summary>
+        public int countedKills;
         public int enemycount;
         /// <summary>
         /// Kept as double so that large elapsed times do not lose precision.

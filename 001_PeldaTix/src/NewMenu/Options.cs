@@ -30,6 +30,10 @@ namespace PeldaTix.NewMenu
 
         bool GamepadConnected = false;
 
+        // Game time in hours already added to the total, by an earlier close of this popup or a
+        // finished level.
+        public static double countedHours;
+
         public Options(Engine engine, NetworkSession networkSession)
             : base("Options")
         {
@@ -256,11 +260,14 @@ namespace PeldaTix.NewMenu
         /// </summary>
         protected override void OnCancel(PlayerIndex playerIndex)
         {
+            double hours = engine.gameTime.TotalGameTime.TotalHours;
             if (engine.gametype == GameType.MAIN)
             {
-                ScreenManager.LoadSaveConfig.GameCfg.TotalEnemiesKilled += engine.Gamecode.currentKills;
-                ScreenManager.LoadSaveConfig.GameCfg.TotalHours += engine.gameTime.TotalGameTime.TotalHours;
+                ScreenManager.LoadSaveConfig.GameCfg.TotalEnemiesKilled += engine.Gamecode.currentKills - engine.Gamecode.countedKills;
+                engine.Gamecode.countedKills = engine.Gamecode.currentKills;
+                ScreenManager.LoadSaveConfig.GameCfg.TotalHours += hours - countedHours;
             }
+            countedHours = hours;
 
             ScreenManager.LoadSaveConfig.RequestSaveConfig();
                                    
