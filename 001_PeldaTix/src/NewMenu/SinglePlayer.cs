@@ -662,7 +662,7 @@ namespace PeldaTix.NewMenu
             ScreenManager.GraphicsDevice.Clear(Color.Black);
             // The background layers are added together over black, and the bloom result is added
             // on top in a second batch.
-            ScreenManager.SpriteBatch.Begin(SpriteBlendMode.Additive, SpriteSortMode.Deferred, SaveStateMode.None);
+            ScreenManager.SpriteBatch.Begin(SpriteBlendMode.Additive, SpriteSortMode.Immediate, SaveStateMode.None);
             ScreenManager.GraphicsDevice.SamplerStates[0].AddressU = TextureAddressMode.Wrap;
             ScreenManager.GraphicsDevice.SamplerStates[0].AddressV = TextureAddressMode.Wrap;
             // The star background is sampled from a window moved by StarsOffset with wrap
