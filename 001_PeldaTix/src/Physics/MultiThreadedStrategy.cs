@@ -49,6 +49,7 @@ namespace PeldaTix.Physics
 			base.Synchronize();
 			// The draw cache is synced before the thread is woken, so the copy never overlaps a
 			// running step.
+			this.idleEvent.Reset();
 			this.processEvent.Set();
 		}
 
