@@ -84,13 +84,17 @@ namespace PeldaTix.XNA
 				if (this.AlwaysBackwardsHack && !this.Backwards || !this.AlwaysBackwardsHack && this.Backwards)
 				{
 					this.Frame--;
+					if (this.Frame < 0)
+					{
+						this.Frame = this.framecount - 1;
+					}
 				}
 				else
 				{
 					this.Frame++;
 				}
-				// Only overflow past the last frame wraps; stepping backwards below zero is not
-				// wrapped here.
+				// Overflow past the last frame wraps here; stepping backwards below zero wraps to
+				// the last frame above.
 				if (this.Frame > this.framecount - 1)
 				{
 					// When a second texture is loaded, each wrap alternates between the two
