@@ -60,6 +60,18 @@ namespace PeldaTix.Tests
             }
         }
 
+        [Fact]
+        public void TheGameOptionsSwitchTheLanguage()
+        {
+            using (GameHarness game = OpenOptions())
+            {
+                Choose(game, 0);                                // GAME
+                Choose(game, 1);                                // LANGUAGE: English to Deutsch
+                Assert.Equal(1, game.Screens.LoadSaveConfig.GameCfg.LanguageSwitch);
+                Assert.Equal("de", Properties.Resources.Culture.Name);
+            }
+        }
+
         /// <summary>Music starts at 0.7 and effects at 1: each select adds a tenth, past full it wraps to 0.</summary>
         [Theory]
         [InlineData(0, 3, 1.0f)]

@@ -28,6 +28,8 @@ namespace PeldaTix.Tests
                 {
                     game.Tick();
                     Assert.InRange(player.Body.Position.Y, floor - 1, floor + 1);
+                    // The mouse rests at the top left, so the player faces left and runs backwards.
+                    Assert.InRange(player.RunAnim.Frame, 0, player.RunAnim.framecount - 1);
                 }
                 Assert.True(player.Body.Position.X > start + 150, "walked to " + player.Body.Position.X);
                 Assert.True(floor < 1300 - 50, "the player stands in the floor at " + floor);
@@ -48,9 +50,14 @@ namespace PeldaTix.Tests
                 CapsizedGame level = Play(game, "Abduction");
                 Player player = level.Player1Ent;
                 player.Lives = 0;
+                player.Powerup_nano = game.Top<Engine>().TotalSeconds + 10;
+                game.TickUntil(() => player.Nanobots.Count == 5, 30, "nanobots");
+                Nanobot[] nanobots = player.Nanobots.ToArray();
                 player.Pain(player.Body.Position, 1000);
                 game.TickUntil(() => game.Top<PauseMenuScreen>() != null, 300, "game-over menu");
                 Assert.True(player.dead);
+                Assert.All(nanobots, nanobot => Assert.True(nanobot.dead));
+                Assert.Empty(player.Nanobots);
                 Assert.Same(player, level.Player1Ent);
                 Assert.False(game.Top<Engine>().allowPause);
             }
