@@ -6,10 +6,8 @@ using PeldaTix.XNA;
 
 namespace PeldaTix.Capsized.Entities
 {
-	// Token: 0x020000B8 RID: 184
 	internal class BackgroundFlyer : Entity
 	{
-		// Token: 0x06000474 RID: 1140 RVA: 0x000389F0 File Offset: 0x00036BF0
 		public BackgroundFlyer(Engine engine, Entity enemy, Vector2 Position, float rotation, string type)
 		{
 			this.engine = engine;
@@ -62,7 +60,6 @@ namespace PeldaTix.Capsized.Entities
 			this.focus = this.StartPosition;
 		}
 
-		// Token: 0x06000475 RID: 1141 RVA: 0x00038B88 File Offset: 0x00036D88
 		public override void Draw(SpriteBatch SpriteBatch)
 		{
 			// With Staticview 0.1 the creature is shifted by a tenth of the camera position,
@@ -73,7 +70,6 @@ namespace PeldaTix.Capsized.Entities
 			SpriteBatch.Draw(this.MainAnim.Texture, position, this.MainAnim.sourcerect, this.Color, this.Body.DrawRotation, this.MainAnim.Origin, this.scale, this.effects, 0f);
 		}
 
-		// Token: 0x06000476 RID: 1142 RVA: 0x00038C60 File Offset: 0x00036E60
 		public override void Think()
 		{
 			this.Body.AngularVelocity = this.Body.AngularVelocity * 0.95f;
@@ -153,7 +149,6 @@ namespace PeldaTix.Capsized.Entities
 			this.Body.LinearVelocity *= 0.99f;
 		}
 
-		// Token: 0x040003A5 RID: 933
 		private CapsizedGame game;
 		private AnimatedTexture MainAnim;
 		private float maxspeed;

@@ -5,11 +5,8 @@ using Microsoft.Xna.Framework.Graphics;
 
 namespace PeldaTix.Capsized.Entities
 {
-	// Token: 0x02000073 RID: 115
 	internal class Powerup : Entity
 	{
-		// Token: 0x0600038C RID: 908 RVA: 0x0002A630 File Offset: 0x00028830
-		// Token: 0x0600038D RID: 909 RVA: 0x0002A688 File Offset: 0x00028888
 		public Powerup(Engine engine, Vector2 Position, string type)
 		{
 			// Type "2" selects the shield and "3" the nano repair; every other value, including
@@ -45,7 +42,6 @@ namespace PeldaTix.Capsized.Entities
 			this.Color = new Microsoft.Xna.Framework.Graphics.Color(Microsoft.Xna.Framework.Graphics.Color.White, 175);
 		}
 
-		// Token: 0x0600038E RID: 910 RVA: 0x0002A7E8 File Offset: 0x000289E8
 		public override void Think()
 		{
 			// Only the first player found within 120 units is considered, so when two players
@@ -119,7 +115,6 @@ namespace PeldaTix.Capsized.Entities
 			}
 		}
 
-		// Token: 0x04000336 RID: 822
 		private CapsizedGame game;
 	}
 }

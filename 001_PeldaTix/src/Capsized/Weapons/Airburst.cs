@@ -3,10 +3,8 @@ using Microsoft.Xna.Framework.Graphics;
 
 namespace PeldaTix.Capsized.Weapons
 {
-	// Token: 0x0200007D RID: 125
 	internal class Airburst : Weapon
 	{
-		// Token: 0x06000537 RID: 1335 RVA: 0x0003E688 File Offset: 0x0003C888
 		public Airburst(Texture2D Texture, Texture2D projTexture)
 		{
 			this.Name = "Airburst";
