@@ -33,7 +33,7 @@ namespace PeldaTix.Physics
 				return;
 			}
 			// Milliseconds is whole milliseconds, so 16.7 ms steps the simulator by 0.016 s.
-			this.simulator.Update((float)gameTime.ElapsedGameTime.Milliseconds * 0.001f);
+			this.simulator.Update(gameTime.ElapsedGameTime.Milliseconds * 0.001f);
 		}
 
 		protected void Synchronize()

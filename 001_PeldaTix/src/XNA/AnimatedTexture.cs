@@ -18,7 +18,7 @@ namespace PeldaTix.XNA
 		{
 			this.Texture = content.Load<Texture2D>(asset);
 			this.framecount = frameCount;
-			this.TimePerFrame = 1f / (float)framesPerSec;
+			this.TimePerFrame = 1f / framesPerSec;
 			this.Frame = 0;
 			this.TotalElapsed = 0f;
 			this.Paused = false;
@@ -28,7 +28,7 @@ namespace PeldaTix.XNA
 			// pixels unused.
 			this.FrameWidth = this.Texture.Width / this.framecount;
 			this.sourcerect = new Rectangle(this.FrameWidth * this.Frame, 0, this.FrameWidth, this.Texture.Height);
-			this.Origin = new Vector2((float)(this.Texture.Width / this.framecount / 2), (float)(this.Texture.Height / 2));
+			this.Origin = new Vector2(this.Texture.Width / this.framecount / 2, this.Texture.Height / 2);
 		}
 
 		public void LoadWithBase(ContentManager content, string asset, int basewidth, int framesPerSec)
@@ -37,14 +37,14 @@ namespace PeldaTix.XNA
 			// The frame count is taken from the sheet width, e.g. a 640-pixel sheet with a base
 			// width of 64 gives 10 frames.
 			this.framecount = this.Texture.Width / basewidth;
-			this.TimePerFrame = 1f / (float)framesPerSec;
+			this.TimePerFrame = 1f / framesPerSec;
 			this.Frame = 0;
 			this.TotalElapsed = 0f;
 			this.Paused = false;
 			this.Frame %= this.framecount;
 			this.FrameWidth = this.Texture.Width / this.framecount;
 			this.sourcerect = new Rectangle(this.FrameWidth * this.Frame, 0, this.FrameWidth, this.Texture.Height);
-			this.Origin = new Vector2((float)(this.Texture.Width / this.framecount / 2), (float)(this.Texture.Height / 2));
+			this.Origin = new Vector2(this.Texture.Width / this.framecount / 2, this.Texture.Height / 2);
 		}
 
 		public void Load(ContentManager content, string asset, string asset2, int frameCount, int framesPerSec)
@@ -52,14 +52,14 @@ namespace PeldaTix.XNA
 			this.framecount = frameCount;
 			this.Texture = content.Load<Texture2D>(asset);
 			this.Texture2 = content.Load<Texture2D>(asset2);
-			this.TimePerFrame = 1f / (float)framesPerSec;
+			this.TimePerFrame = 1f / framesPerSec;
 			this.Frame = 0;
 			this.TotalElapsed = 0f;
 			this.Paused = false;
 			this.Frame %= this.framecount;
 			this.FrameWidth = this.Texture.Width / this.framecount;
 			this.sourcerect = new Rectangle(this.FrameWidth * this.Frame, 0, this.FrameWidth, this.Texture.Height);
-			this.Origin = new Vector2((float)(this.Texture.Width / this.framecount / 2), (float)(this.Texture.Height / 2));
+			this.Origin = new Vector2(this.Texture.Width / this.framecount / 2, this.Texture.Height / 2);
 		}
 
 		public void UpdateFrame(float elapsed)
@@ -103,7 +103,7 @@ namespace PeldaTix.XNA
 				}
 				this.TotalElapsed -= this.TimePerFrame;
 				this.sourcerect = new Rectangle(this.FrameWidth * this.Frame, 0, this.FrameWidth, this.Texture.Height);
-				this.Origin = new Vector2((float)(this.Texture.Width / this.framecount / 2), (float)(this.Texture.Height / 2));
+				this.Origin = new Vector2(this.Texture.Width / this.framecount / 2, this.Texture.Height / 2);
 			}
 		}
 

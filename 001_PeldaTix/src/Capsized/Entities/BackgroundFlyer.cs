@@ -64,9 +64,8 @@ namespace PeldaTix.Capsized.Entities
 		{
 			// With Staticview 0.1 the creature is shifted by a tenth of the camera position,
 			// giving a slow parallax; a camera at X 1000 adds 100 units.
-			float num = this.Staticview * this.game.Camera1.Position.X + this.Body.Position.X;
-			float num2 = this.Staticview * this.game.Camera1.Position.Y + this.Body.Position.Y;
-			Vector2 position = new Vector2(num, num2);
+			Vector2 position = new Vector2(this.Staticview * this.game.Camera1.Position.X + this.Body.Position.X,
+				this.Staticview * this.game.Camera1.Position.Y + this.Body.Position.Y);
 			SpriteBatch.Draw(this.MainAnim.Texture, position, this.MainAnim.sourcerect, this.Color, this.Body.DrawRotation, this.MainAnim.Origin, this.scale, this.effects, 0f);
 		}
 
@@ -87,25 +86,25 @@ namespace PeldaTix.Capsized.Entities
 			}
 			// The angle points from the target back to the body, so the rotation offsets below
 			// turn each sprite type to face its travel.
-			this.focus_angle = (float)Math.Atan2((double)(this.Body.Position.Y - this.focus.Y), (double)(this.Body.Position.X - this.focus.X));
+			this.focus_angle = (float)Math.Atan2(this.Body.Position.Y - this.focus.Y, this.Body.Position.X - this.focus.X);
 			if (this.type.Contains("floater"))
 			{
-				this.MainRotation = this.focus_angle + 1.5707964f;
+				this.MainRotation = this.focus_angle + MathHelper.PiOver2;
 				// Head tilt only follows targets in the upper half-turn; outside it the last tilt
 				// is kept.
-				if ((double)this.MainRotation > -1.5707963267948966 && (double)this.MainRotation < 1.5707963267948966)
+				if (this.MainRotation > -MathHelper.PiOver2 && this.MainRotation < MathHelper.PiOver2)
 				{
-					this.HeadRotation = (double)this.MainRotation / 1.3;
+					this.HeadRotation = this.MainRotation / 1.3;
 				}
 				// The drawn tilt eases toward the target by 0.025 radians per tick to avoid
 				// snapping.
 				if (this.HeadRotation_final < this.HeadRotation)
 				{
-					this.HeadRotation_final += 0.02500000037252903;
+					this.HeadRotation_final += 0.025f;
 				}
 				else if (this.HeadRotation_final > this.HeadRotation)
 				{
-					this.HeadRotation_final -= 0.02500000037252903;
+					this.HeadRotation_final -= 0.025f;
 				}
 				this.Body.Rotation = (float)this.HeadRotation_final;
 				if (this.focus.X < this.Body.Position.X)
@@ -119,7 +118,7 @@ namespace PeldaTix.Capsized.Entities
 			}
 			else if (this.type.Contains("moth"))
 			{
-				this.Body.Rotation = this.focus_angle - 1.5707964f;
+				this.Body.Rotation = this.focus_angle - MathHelper.PiOver2;
 			}
 			else
 			{

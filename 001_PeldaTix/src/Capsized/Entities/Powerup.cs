@@ -51,15 +51,15 @@ namespace PeldaTix.Capsized.Entities
 				if (Vector2.Distance(p.Body.Position, this.Body.Position) < 120f) { player = p; break; }
 			// Adding pi plus pi/2 to the gravity angle keeps the sprite upright relative to local
 			// gravity as gravity changes direction.
-			this.Body.Rotation = (float)Math.Atan2((double)this.Body.gravity.Y, (double)this.Body.gravity.X) + 3.1415927f + 1.5707964f;
+			this.Body.Rotation = (float)Math.Atan2(this.Body.gravity.Y, this.Body.gravity.X) + MathHelper.Pi + MathHelper.PiOver2;
 			this.scale += this.scaleIncrease;
 			// Scale pulses between about 0.8 and 1.2 in steps of 0.01, so one full swing up or
 			// down takes about 40 ticks.
-			if ((double)this.scale <= 0.8)
+			if (this.scale <= 0.8)
 			{
 				this.scaleIncrease = 0.01f;
 			}
-			if ((double)this.scale >= 1.2)
+			if (this.scale >= 1.2)
 			{
 				this.scaleIncrease = -0.01f;
 			}

@@ -11,7 +11,7 @@ namespace PeldaTix.Capsized.Weapons
 			this.Texture = Texture;
 			// Ammo is never spent because noammo and dontcount are set, so a single unit is
 			// enough.
-			this.Ammo = (float)1;
+			this.Ammo = 1f;
 			this.Primary = default(FireType);
 			this.Primary.Enabled = true;
 			this.Primary.projTexture = projTexture;
