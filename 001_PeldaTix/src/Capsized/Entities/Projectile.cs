@@ -704,7 +704,7 @@ namespace PeldaTix.Capsized.Entities
                         Body.Position = StuckTo.Position + f_mat_vec;
 
                         effects = SpriteEffects.FlipHorizontally;
-                        Body.Rotation = -(StuckTo_MyRotation - 3.1415927f);
+                        Body.Rotation = -(StuckTo_MyRotation - MathHelper.Pi);
                     }
                 }
                 else
@@ -730,7 +730,7 @@ namespace PeldaTix.Capsized.Entities
             {
                 // Sprite faces along velocity plus pi, so it points opposite to the travel vector.
                 // Hooks keep their own rotation.
-                Body.Rotation = (float)Math.Atan2(Body.LinearVelocity.Y, Body.LinearVelocity.X) + 3.1415927f;
+                Body.Rotation = (float)Math.Atan2(Body.LinearVelocity.Y, Body.LinearVelocity.X) + MathHelper.Pi;
             }
 
             if (engine.TotalSeconds > lifetime)
