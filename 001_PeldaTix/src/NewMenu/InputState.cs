@@ -131,13 +131,13 @@ namespace PeldaTix.NewMenu
         /// </summary>
         public bool IsNewKeyPress(Keys key)
         {
-            bool flag = false;
+            bool pressed = false;
             if ((CurrentKeyboardState.IsKeyDown(key) && LastKeyboardState.IsKeyUp(key)))
             {
-                flag = true;
+                pressed = true;
                 UsingMouse = false;
             }
-            return flag;
+            return pressed;
         }
 
         /// <summary>

@@ -20,7 +20,7 @@ namespace PeldaTix.NewMenu
         /// <summary>
         /// When set, this is the left-hand label and text becomes the value drawn to its right.
         /// </summary>
-        string text2;
+        string label;
 
         /// <summary>
         /// Tracks a fading selection effect on the entry.
@@ -105,10 +105,10 @@ namespace PeldaTix.NewMenu
         /// <summary>
         /// Note the argument order: the first argument is the label and the second is the value.
         /// </summary>
-        public MenuEntry(string text2, string text)
+        public MenuEntry(string label, string text)
         {
             this.text = text;
-            this.text2 = text2;
+            this.label = label;
         }
 
         public MenuEntry(string text, bool volume)
@@ -182,7 +182,7 @@ namespace PeldaTix.NewMenu
 
             // Two-column and volume rows are aligned to the medium highlight's left edge, not to
             // the text width.
-            if (text2 != null || volume)
+            if (label != null || volume)
             {
                 selectedPosition = new Vector2(position.X - (ScreenManager.ingame_selectedmedium.Width / 2 * scale),
                     position.Y);
@@ -228,7 +228,7 @@ namespace PeldaTix.NewMenu
                         scale, SpriteEffects.None, 0);
                 }
             }
-            else if (text2 != null)
+            else if (label != null)
             {
                 if (isSelected)
                 {
@@ -245,7 +245,7 @@ namespace PeldaTix.NewMenu
 
                 }
 
-                spriteBatch.DrawString(font, text2, position + new Vector2(15, 20)*scale, color, 0,
+                spriteBatch.DrawString(font, label, position + new Vector2(15, 20)*scale, color, 0,
                     origin, scale, SpriteEffects.None, 0);
 
                 // Values longer than 7 characters drop to the small font so they fit in the right

@@ -137,14 +137,14 @@ namespace PeldaTix.NewMenu
 			SpriteBatch spriteBatch = this.ScreenManager.SpriteBatch;
 			SpriteFont font = this.ScreenManager.Font;
 			Vector2 position = new Vector2((float)(this.ScreenManager.ScreenWidth / 2), (float)(this.ScreenManager.ScreenHeight / 2)) + this.menuoffset;
-			float num = 0f;
+			float totalHeight = 0f;
 			for (int i = 0; i < this.menuEntries.Count; i++)
 			{
-				num += this.menuEntries[i].GetHeight();
+				totalHeight += this.menuEntries[i].GetHeight();
 			}
 			// Starts half the summed entry heights above the centre. Spacing is added while
 			// drawing but is not part of this sum.
-			position.Y -= num / 2f;
+			position.Y -= totalHeight / 2f;
 			// The menu is drawn into FullBright first so bloom can use it, then FullBright is
 			// drawn to the back buffer.
 			this.ScreenManager.GraphicsDevice.SetRenderTarget(0, this.FullBright);

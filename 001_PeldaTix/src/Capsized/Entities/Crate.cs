@@ -34,9 +34,9 @@ namespace PeldaTix.Capsized.Entities
 
             Random random = new Random();
 
-            double num = random.NextDouble();
+            double chance = random.NextDouble();
 
-            if (num < 0.30)
+            if (chance < 0.30)
             {
                 DefaultTextureName = "Misc\\crate1";
                 engine.Content.Load<Texture2D>("Misc\\crate1_part1");
@@ -49,7 +49,7 @@ namespace PeldaTix.Capsized.Entities
                 // type passed in.
                 type = "1";
             }
-            else if (num < 0.60)
+            else if (chance < 0.60)
             {
                 DefaultTextureName = "Misc\\crate2";
                 engine.Content.Load<Texture2D>("Misc\\crate2_part1");
@@ -146,7 +146,7 @@ namespace PeldaTix.Capsized.Entities
 
                 Random random = new Random();
 
-                double num = random.NextDouble();
+                double chance = random.NextDouble();
 
                 // Level 1 always drops a spawn point; level 12 is a coin flip between powerup "2"
                 // and a spawn point.
@@ -156,7 +156,7 @@ namespace PeldaTix.Capsized.Entities
                 }
                 else if (game.levelnumber == 12)
                 {
-                    if (num < 0.50)
+                    if (chance < 0.50)
                     {
                         engine.AddEntity(new Powerup(engine, Body.Position + new Vector2(Engine.RandomBetween(-20, 20), Engine.RandomBetween(-20, 20)), "2"));
                     }
@@ -167,19 +167,19 @@ namespace PeldaTix.Capsized.Entities
                 }
                 else
                 {
-                    if (num < 0.25)
+                    if (chance < 0.25)
                     {
                         engine.AddEntity(new Powerup(engine, Body.Position + new Vector2(Engine.RandomBetween(-20, 20), Engine.RandomBetween(-20, 20)), "1"));
                     }
-                    else if (num < 0.50)
+                    else if (chance < 0.50)
                     {
                         engine.AddEntity(new Powerup(engine, Body.Position + new Vector2(Engine.RandomBetween(-20, 20), Engine.RandomBetween(-20, 20)), "2"));
                     }
-                    else if (num < 0.75)
+                    else if (chance < 0.75)
                     {
                         engine.AddEntity(new Powerup(engine, Body.Position + new Vector2(Engine.RandomBetween(-20, 20), Engine.RandomBetween(-20, 20)), "3"));
                     }
-                    else if (num < 1.0)
+                    else if (chance < 1.0)
                     {
                         // In MAIN and ARMLESS the last quarter gives a spawn point; in other modes
                         // it gives four temporary ammo packs, two bullets and two explosives.
@@ -230,29 +230,29 @@ namespace PeldaTix.Capsized.Entities
 
                 random = new Random();
 
-                num = random.NextDouble();
+                chance = random.NextDouble();
 
-                if (num < 0.20)
+                if (chance < 0.20)
                 {
                     engine.PlayCue("metal crate destruction_01-01-long", engine.listener, emitter);
                 }
-                else if (num < 0.45)
+                else if (chance < 0.45)
                 {
                     engine.PlayCue("metal crate destruction_01-19-long", engine.listener, emitter);
                 }
-                else if (num < 0.55)
+                else if (chance < 0.55)
                 {
                     engine.PlayCue("metal crate destruction_01-03", engine.listener, emitter);
                 }
-                else if (num < 0.65)
+                else if (chance < 0.65)
                 {
                     engine.PlayCue("metal crate destruction_01-05", engine.listener, emitter);
                 }
-                else if (num < 0.75)
+                else if (chance < 0.75)
                 {
                     engine.PlayCue("metal crate destruction_01-07", engine.listener, emitter);
                 }
-                else if (num < 0.85)
+                else if (chance < 0.85)
                 {
                     engine.PlayCue("metal crate destruction_01-11", engine.listener, emitter);
                 }

@@ -232,17 +232,17 @@ namespace PeldaTix.Capsized.Entities
             {
                 Random random = new Random();
 
-                double num = random.NextDouble();
+                double chance = random.NextDouble();
 
-                if (num < 0.30)
+                if (chance < 0.30)
                 {
                     engine.PlayCue("floater_pain1", engine.listener, emitter);
                 }
-                else if (num < 0.60)
+                else if (chance < 0.60)
                 {
                     engine.PlayCue("floater_pain2", engine.listener, emitter);
                 }
-                else if (num < 1.0)
+                else if (chance < 1.0)
                 {
                     engine.PlayCue("floater_pain3", engine.listener, emitter);
                 }
@@ -275,17 +275,17 @@ namespace PeldaTix.Capsized.Entities
 
                 Random random = new Random();
 
-                double num = random.NextDouble();
+                double chance = random.NextDouble();
 
-                if (num < 0.30)
+                if (chance < 0.30)
                 {
                     engine.PlayCue("floater_die1", engine.listener, emitter);
                 }
-                else if (num < 0.60)
+                else if (chance < 0.60)
                 {
                     engine.PlayCue("floater_die2", engine.listener, emitter);
                 }
-                else if (num < 1.0)
+                else if (chance < 1.0)
                 {
                     engine.PlayCue("floater_die3", engine.listener, emitter);
                 }
