@@ -130,13 +130,13 @@ namespace PeldaTix.NewMenu
 			}
 			// Integer division: an alpha of 0 gives 1 + 255 / 1 = 256, and the blur shrinks as
 			// alpha grows. The +1 keeps the divisor from being zero.
-			this.ScreenManager.Bloom.settings2.BlurAmount = 1 + 255 / ((int)this.TransitionAlpha + 1);
+			this.ScreenManager.Bloom.settings2.BlurAmount = 1 + 255 / (this.TransitionAlpha + 1);
 		}
 		public override void Draw(GameTime gameTime)
 		{
 			SpriteBatch spriteBatch = this.ScreenManager.SpriteBatch;
 			SpriteFont font = this.ScreenManager.Font;
-			Vector2 position = new Vector2((float)(this.ScreenManager.ScreenWidth / 2), (float)(this.ScreenManager.ScreenHeight / 2)) + this.menuoffset;
+			Vector2 position = new Vector2(this.ScreenManager.ScreenWidth / 2, this.ScreenManager.ScreenHeight / 2) + this.menuoffset;
 			float totalHeight = 0f;
 			for (int i = 0; i < this.menuEntries.Count; i++)
 			{
@@ -156,12 +156,12 @@ namespace PeldaTix.NewMenu
 				MenuEntry menuEntry = this.menuEntries[j];
 				bool isSelected = j == this.selectedEntry;
 				menuEntry.Draw(this, position, isSelected, gameTime);
-				position.Y += (float)menuEntry.GetHeight();
-				position.Y += (float)menuEntry.Spacing;
+				position.Y += menuEntry.GetHeight();
+				position.Y += menuEntry.Spacing;
 			}
 			// The cursor is hidden while the mouse position is exactly zero.
 			if (ScreenManager.MousePosition != Vector2.Zero)
-			spriteBatch.Draw(this.ScreenManager.mousecursor, this.ScreenManager.MousePosition - new Vector2((float)(this.ScreenManager.mousecursor.Width / 2), (float)(this.ScreenManager.mousecursor.Height / 2)), new Color(Color.White, this.TransitionAlpha));
+			spriteBatch.Draw(this.ScreenManager.mousecursor, this.ScreenManager.MousePosition - new Vector2(this.ScreenManager.mousecursor.Width / 2, this.ScreenManager.mousecursor.Height / 2), new Color(Color.White, this.TransitionAlpha));
 			spriteBatch.End();
 			// The target has to be unset before GetTexture reads its contents.
 			this.ScreenManager.GraphicsDevice.SetRenderTarget(0, null);
