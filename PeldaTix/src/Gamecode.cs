@@ -36,6 +36,11 @@ namespace PeldaTix
         /// The kills of this level already added to the config's total by the options popup.
         /// </summary>
         public int countedKills;
+        /// <summary>
+        /// Game time in hours already added to the config's total, by the options popup or a
+        /// finished level.
+        /// </summary>
+        public static double countedHours;
         public int enemycount;
         /// <summary>
         /// Kept as double so that large elapsed times do not lose precision.
@@ -103,6 +108,17 @@ namespace PeldaTix
             BlasterMuzzle, MortarMuzzle, HagarMuzzle, RailgunMuzzle, TribalMuzzle, BlackHole, BlackHole_center, BlackHole_charging, BlackHole_charged, RailgunSecondary, SpawnNew, BlasterTrail, Heavyguard_teleport, Heavyguard_teleport_out, Player_teleport,
             SniperFlame, TorchFlame, DuesShieldBlock, DuesBeam, DuesShotGrab, DuesTeleport, DuesGrabPlayer, LatchSparkle, DuesCrystals, DuesCrystalsExplode, AirgunImpact, AirgunProjectile, HopperEggSteam, EvilPlantSteam, Jetpack_smoke, Jetpack_smoke_green, RedBlood, RedBlood_bleed, RedBlood_explode, GreenBlood, GreenBlood_bleed, GreenBlood_explode, GreenBlood_spray, PlayerDust, 
             Podsmoke, Clouds, CloudsGreen, Drip, GasBags, GlowFlies, Rain, Spores, Steam, PriestShield, ForceFieldEffect, EnergyFieldEffect, JumppadEffect, MortarMuzzleBack, ObjectHit, ObjectHitSmall, GroundHit, ArrowHit, TribalTrail, GasBagsEmit, FloatingDebris;
+
+        /// <summary>
+        /// Adds the kills and the game time not yet counted to the config's totals.
+        /// </summary>
+        public void CountPlayStats()
+        {
+            engine.ScreenManager.LoadSaveConfig.GameCfg.TotalEnemiesKilled += currentKills - countedKills;
+            countedKills = currentKills;
+            engine.ScreenManager.LoadSaveConfig.GameCfg.TotalHours += engine.gameTime.TotalGameTime.TotalHours - countedHours;
+            countedHours = engine.gameTime.TotalGameTime.TotalHours;
+        }
 
         /// <summary>
         /// Empty in the base. Each override decides how a player with the given index is placed, so

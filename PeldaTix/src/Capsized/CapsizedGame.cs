@@ -1000,9 +1000,7 @@ namespace PeldaTix.Capsized
 					+ " - " + "Time: " + minutes.ToString() + ":" + secstring + " - " + "Diff: " + engine.Config.GameDifficulty.ToString()
 					+ " - " + "Secrets: " + SecretsFound.ToString() + " - " + "Deaths: " + PlayerDeaths.ToString() + " " + "Lives: " + Player1Ent.Lives;
 				engine.ScreenManager.LoadSaveConfig.AddLog(Vector2.Zero, engine.TotalSeconds, logstring);
-				engine.ScreenManager.LoadSaveConfig.GameCfg.TotalEnemiesKilled += currentKills - countedKills;
-				engine.ScreenManager.LoadSaveConfig.GameCfg.TotalHours += engine.gameTime.TotalGameTime.TotalHours - Options.countedHours;
-				Options.countedHours = engine.gameTime.TotalGameTime.TotalHours;
+				CountPlayStats();
 			}
 			else
 			{

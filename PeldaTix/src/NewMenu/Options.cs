@@ -30,10 +30,6 @@ namespace PeldaTix.NewMenu
 
         bool GamepadConnected = false;
 
-        // Game time in hours already added to the total, by an earlier close of this popup or a
-        // finished level.
-        public static double countedHours;
-
         public Options(Engine engine, NetworkSession networkSession)
             : base("Options")
         {
@@ -260,14 +256,14 @@ namespace PeldaTix.NewMenu
         /// </summary>
         protected override void OnCancel(PlayerIndex playerIndex)
         {
-            double hours = engine.gameTime.TotalGameTime.TotalHours;
             if (engine.gametype == GameType.MAIN)
             {
-                ScreenManager.LoadSaveConfig.GameCfg.TotalEnemiesKilled += engine.Gamecode.currentKills - engine.Gamecode.countedKills;
-                engine.Gamecode.countedKills = engine.Gamecode.currentKills;
-                ScreenManager.LoadSaveConfig.GameCfg.TotalHours += hours - countedHours;
+                engine.Gamecode.CountPlayStats();
             }
-            countedHours = hours;
+            else
+            {
+                Gamecode.countedHours = engine.gameTime.TotalGameTime.TotalHours;
+            }
 
             ScreenManager.LoadSaveConfig.RequestSaveConfig();
                                    
