@@ -20,6 +20,9 @@ namespace PeldaTix.Tests
             using (GameHarness game = new GameHarness(Player1))
             {
                 CapsizedGame level = Play(game, "Abduction");
+                // The level's tribal shoots once the player is in sight; a hit would jostle the landing.
+                foreach (Entity tribal in level.Tribals.ToArray())
+                    tribal.Die();
                 Player player = level.Player1Ent;
                 float floor = player.Body.Position.Y;
                 float start = player.Body.Position.X;
